@@ -1,0 +1,7 @@
+namespace Almevo.DiabetesCare.ShellHome.Help.Enums
+{
+    public enum HelpTipPosition
+    {
+        Left, Top, Right, Bottom
+    }
+}

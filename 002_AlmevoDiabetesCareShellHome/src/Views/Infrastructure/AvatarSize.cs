@@ -1,0 +1,7 @@
+namespace Almevo.DiabetesCare.ShellHome.Views.Infrastructure
+{
+    public enum AvatarSize
+    {
+        Small, NameSmall, ButtonSmall, Big
+    }
+}

@@ -1,0 +1,28 @@
+using System.Threading;
+using Almevo.DiabetesCare.Globalization;
+
+namespace Almevo.DiabetesCare.Commons
+{
+    public class ServiceBroker
+    {
+        public static void RunInThread(string name, bool isBackground, ThreadStart action)
+        {
+            Thread th = new Thread(action);
+            th.IsBackground = true;
+            th.Name = name;
+            th.CurrentCulture = GlobalizationService.CurrentCultureInfo;
+            th.CurrentUICulture = GlobalizationService.CurrentCultureInfo;
+            th.Start();
+        }
+
+        public static void RunInThread(string name, bool isBackground, ParameterizedThreadStart action,object parameters)
+        {
+            Thread th = new Thread(action);
+            th.IsBackground = true;
+            th.Name = name;
+            th.CurrentCulture = GlobalizationService.CurrentCultureInfo;
+            th.CurrentUICulture = GlobalizationService.CurrentCultureInfo;
+            th.Start(parameters);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using NHibernate;
+
+namespace Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure
+{
+	public interface INHibernateFactory
+	{
+        ISessionFactory Create();
+	}
+}

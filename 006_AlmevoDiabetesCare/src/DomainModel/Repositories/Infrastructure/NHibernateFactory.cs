@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NHibernate;
+using NHibernate.Cfg;
+using log4net;
+
+namespace Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure
+{
+	public class NHibernateFactory : INHibernateFactory
+	{
+		#region INHibernateFactory Members
+
+		public ISessionFactory Create()
+		{
+			return NHibernateHelper.GetSessionFactory();
+		}
+
+		#endregion
+	}
+
+	public sealed class NHibernateHelper
+	{
+		private static ISessionFactory _sessionFactory;
+		private static Configuration NhibernateConfig;
+		private static readonly object _sync = new object();
+        private static bool _configured = false;
+
+		public static void CleanConfig()
+		{
+			_configured = false;
+			NetworkPath = null;
+		}
+
+		private static void ConfigureNHibernate()
+		{
+			NhibernateConfig = new Configuration();
+			var dpath = GetDbLocation();
+
+			var props = new Dictionary<string, string>
+			            {
+			            	{"connection.provider", "NHibernate.Connection.DriverConnectionProvider"},
+			            	{"dialect", "NHibernate.Dialect.SQLiteDialect"},
+			            	{"connection.driver_class", "NHibernate.Driver.SQLite20Driver"},
+			            	{
+			            		"connection.connection_string",
+			            		string.Format("Data Source={0}; Version=3; Password=DB_PASSWORD_PLACEHOLDER;UseUTF8Encoding=True;", dpath)
+			            	},
+			            	{
+			            		"proxyfactory.factory_class",
+			            		"NHibernate.ByteCode.LinFu.ProxyFactoryFactory, NHibernate.ByteCode.LinFu"
+			            	},
+			            };
+			NhibernateConfig.SetProperties(props);
+			_sessionFactory = NhibernateConfig.BuildSessionFactory();
+
+			AppendMappingAssembly("Almevo.DiabetesCare.DomainModel");
+		}
+
+		public static string NetworkPath { get; set; }
+
+		public static ISessionFactory GetSessionFactory()
+		{
+	        if (_configured == false)
+            {
+                lock (_sync)
+                {
+                    if (_configured == false)
+                    {
+                        ConfigureNHibernate();
+                        _configured = true;
+                    }
+                }
+            }
+			return _sessionFactory;
+		}
+
+		public static void AppendMappingAssembly(string assemblyName)
+		{
+			lock (_sync)
+			{
+				NhibernateConfig.AddAssembly(assemblyName);
+				_sessionFactory = NhibernateConfig.BuildSessionFactory();
+			}
+		}
+
+		public static void DeleteDatabase()
+		{
+			using (var session = GetSessionFactory().OpenStatelessSession())
+			{
+				session.CreateSQLQuery("DELETE FROM Reading").ExecuteUpdate();
+				session.CreateSQLQuery("DELETE FROM Comment").ExecuteUpdate();
+				session.CreateSQLQuery("DELETE FROM Norm").ExecuteUpdate();
+				session.CreateSQLQuery("DELETE FROM DayInterval").ExecuteUpdate();
+				session.CreateSQLQuery("DELETE FROM Patient").ExecuteUpdate();
+			}
+			VacuumDatabase();
+		}
+
+		public static void VacuumDatabase()
+		{
+			using (var session = GetSessionFactory().OpenStatelessSession())
+				session.CreateSQLQuery("VACUUM").ExecuteUpdate();
+		}
+
+		public static string CheckEncoding()
+		{
+			using (var session = GetSessionFactory().OpenStatelessSession())
+			{
+				var list = session.CreateSQLQuery("PRAGMA encoding;").List();
+				return list[0].ToString();
+			}
+		}
+
+		public static string[] CollationList()
+		{
+			using (var session = GetSessionFactory().OpenStatelessSession())
+			{
+				var list = session.CreateSQLQuery("PRAGMA collation_list;").List();
+				return
+					list.Cast<object>().Select(re => ((object[]) re)[1].ToString()).ToArray();
+			}
+		}
+
+		public static void Disconnect()
+		{
+			if (_sessionFactory != null && !_sessionFactory.IsClosed)
+				_sessionFactory.Close();
+		}
+
+		private static string GetDbLocation()
+		{
+			return NetworkPath ?? GetLocalDbLocation();
+		}
+
+		public static string GetLocalDbLocation()
+		{
+			return System.IO.Path.Combine(
+				System.IO.Path.GetDirectoryName(
+					typeof(NHibernateHelper).Assembly.CodeBase),
+				"system.db").Replace("file:\\", "");
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure;
+using Almevo.DiabetesCare.DomainModel.Readings.Enums;
+
+namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
+{
+    public abstract class BaseReadingsRepository : BaseRepository
+    {
+        public BaseReadingsRepository(INHibernateFactory sessionFactory) : base(sessionFactory)
+        {
+        }
+
+        protected List<object> GetFlags(bool afterMeal, bool beforeMeal, bool logbook, bool noMark, bool fasting)
+        {
+            List<object> flags = new List<object>();
+
+            if (afterMeal)
+                flags.Add(SingleReadingFlags.AfterMeal);
+            if (beforeMeal)
+                flags.Add(SingleReadingFlags.BeforeMeal);
+            if (logbook)
+                flags.Add(SingleReadingFlags.Logbook);
+            if (noMark)
+            {
+                flags.Add(SingleReadingFlags.None);
+            }
+            if (fasting)
+                flags.Add(SingleReadingFlags.Fasting);
+
+            return flags;
+        }
+    }
+}

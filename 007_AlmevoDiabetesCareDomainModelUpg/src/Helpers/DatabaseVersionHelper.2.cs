@@ -1,0 +1,13 @@
+using System.Linq;
+using Almevo.DiabetesCare.DomainModel.Upgrading.Enums;
+
+namespace Almevo.DiabetesCare.DomainModel.Upgrading.Helpers
+{
+    public static class DatabaseVersionHelper
+    {
+        public static DbVersion GetExpectedDbVersion()
+        {
+            return System.Enum.GetValues(typeof (DbVersion)).Cast<DbVersion>().Max();
+        }
+    }
+}

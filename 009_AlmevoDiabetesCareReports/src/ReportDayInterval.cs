@@ -1,0 +1,7 @@
+namespace Almevo.DiabetesCare.Reports
+{
+    public class ReportDayInterval
+    {
+        public string IntervalName { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Almevo.DiabetesCare.Shell.Events
+{
+    public class DeviceConnectionRequest
+    {
+        public bool? NewUsbDevice { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Almevo.DiabetesCare.Shell.Events
+{
+    public class DeviceDateTimeSynchronizedMessage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Almevo.DiabetesCare.Shell.Events
+{
+    public class DeviceHandshakeMessage
+    {
+        public DeviceHandshakeMessage(){}
+        public bool IsFailed { get; set; }
+        public int Retry { get; set; }
+    }
+}

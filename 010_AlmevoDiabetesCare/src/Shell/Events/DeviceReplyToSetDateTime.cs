@@ -1,0 +1,7 @@
+namespace Almevo.DiabetesCare.Shell.Events
+{
+    public class DeviceReplyToSetDateTime
+    {
+        public bool SetDateTime { get; set; }
+    }
+}

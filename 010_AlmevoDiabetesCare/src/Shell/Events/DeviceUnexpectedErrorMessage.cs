@@ -1,0 +1,7 @@
+namespace Almevo.DiabetesCare.Shell.Events
+{
+    public class DeviceUnexpectedErrorMessage
+    {
+        public string ErrorMessage { get; set; }
+    }
+}

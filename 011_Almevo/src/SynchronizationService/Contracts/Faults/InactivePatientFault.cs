@@ -1,0 +1,9 @@
+using System.ServiceModel;
+
+namespace SynchronizationService.Contracts.Faults
+{
+    public class InactivePatientFault : FaultException
+    {
+
+    }
+}
