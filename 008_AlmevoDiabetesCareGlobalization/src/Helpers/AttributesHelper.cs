@@ -10,7 +10,7 @@ namespace Almevo.DiabetesCare.Globalization.Helpers
         /// <summary>
         /// Uses reflection to extract attribute of specified type from obj (obj should be Enum)
         /// </summary>
-        public static T ExtractAttribute<T, K>(K obj)
+        public static T ExtractAttribute<T, K>(this K obj)
         {
             Type type = typeof(K);
             MemberInfo[] memInfo = type.GetMember(obj.ToString());

@@ -1,9 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Almevo.DiabetesCare.Globalization.API;
-using Almevo.DiabetesCare.Globalization.MetricsLocalization.Controls.Converters.Resources;
-using Almevo.DiabetesCare.Globalization.Localization.Abstract;
 
 namespace Almevo.DiabetesCare.Globalization.MetricsLocalization.Controls.Converters
 {
