@@ -26,6 +26,11 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.Infrastructure
             }
         }
 
+        protected void AddSql(string sql)
+        {
+            AddSql(sql, 0);
+        }
+
         protected void AddSql(string sql, int expectedResult)
         {
             _sqls.Add(sql, expectedResult);

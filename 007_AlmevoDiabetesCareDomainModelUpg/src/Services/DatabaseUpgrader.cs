@@ -141,9 +141,8 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.Services
 
         private void BackupDb(DbVersion version)
         {
-            string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "");
-            var systemFilePath = dir + @"\system.db";
-            var backupfilePath = dir + String.Format(@"\system-upgrade-backup-{0}.db", version);
+            var systemFilePath = NHibernateHelper.GetDbLocation();
+            var backupfilePath = BackupPathOf(systemFilePath, version);
             
             if(!File.Exists(backupfilePath))
             {
@@ -155,10 +154,14 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.Services
             }
         }
 
+        private static string BackupPathOf(string systemFilePath, DbVersion version)
+        {
+            return Path.Combine(Path.GetDirectoryName(systemFilePath), String.Format("system-upgrade-backup-{0}.db", version));
+        }
+
         private void ClearDbBackup(DbVersion version)
         {
-            string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(@"file:\", "");
-            var backupfilePath = dir + String.Format(@"\system-upgrade-backup-{0}.db", version);
+            var backupfilePath = BackupPathOf(NHibernateHelper.GetDbLocation(), version);
             if (File.Exists(backupfilePath))
             {
                 _log.InfoFormat("Removing DB backup at: {0}", backupfilePath);

@@ -24,6 +24,7 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.UpgradeLogics.v15
           AddSql("ALTER TABLE Patient ADD HasNeuropatiaAutonInne INT");
           AddSql("ALTER TABLE Patient ADD CockcroftGault REAL");
           AddSql("ALTER TABLE Patient ADD NeuropatiaAutonInneDesc TEXT");
+          AddSql("UPDATE Patient SET HasPolineuropatiaDystalna = 0, HasNeuropatiaAutonSerca = 0, HasNeuropatiaAutonPokarmowego = 0, HasNeuropatiaAutonMoczowoPluciowego = 0, HasNeuropatiaAutonBol = 0, HasNeuropatiaAutonFocalWieloog = 0, HasNeuropatiaAutonInne = 0");
         }
     }
 }

@@ -169,6 +169,17 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
             session.Insert(comment);
         }
 
+        public void PersistPatientComments(Guid patientId, CommentsCollection comments)
+        {
+            using (var session = _sessionFactory.OpenStatelessSession())
+            using (var tx = session.BeginTransaction())
+            {
+                foreach (PatientComment comment in comments)
+                    AddPatientComment(patientId, comment, session);
+                tx.Commit();
+            }
+        }
+
         public IList<PatientComment> FindVisitsByDate(Guid patientId, DateTime date)
         {
             using (var session = _sessionFactory.OpenStatelessSession())

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Almevo.DiabetesCare.DomainModel.Intervals.Entities;
 using Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure;
 using Almevo.DiabetesCare.Globalization;
-using Almevo.DiabetesCare.Utils;
 using NHibernate.Criterion;
 using NHibernate;
 

@@ -58,19 +58,19 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                     if (showOnyx)
                         disjunction.Add(
                             Restrictions.Or(
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.User_Interface_04)),
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.User_Interface_05))
+                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.Onyx)),
+                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.OnyxH))
                         ));
 
                     if (showCL)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CLINK)));
+                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourLink)));
 
                     if (showCP)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CPLUS)));
+                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourPlus)));
 
                     if (showCTS)
                         disjunction.Add(Restrictions.Or(
-                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CTS)), 
+                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourTS)), 
                             Restrictions.IsNull("DeviceSN")));
 
                     criteria.Add(disjunction);
@@ -186,25 +186,25 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                     if (showOnyx)
                         disjunction.Add(
                             Restrictions.Or(
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.User_Interface_04)),
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.User_Interface_05))
+                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.Onyx)),
+                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.OnyxH))
                         ));
 
                     if (showCL)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CLINK)));
+                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourLink)));
 
                     if (showCP)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CPLUS)));
+                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourPlus)));
 
                     if (showCTS)
                         disjunction.Add(Restrictions.Or(
-                                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CTS)),
+                                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourTS)),
                                             Restrictions.IsNull("DeviceSN")));
 
                     criteria.Add(disjunction);
                 }
 
-                if (flags.Count != 4)
+                if (flags.Count != Enum.GetValues(typeof(SingleReadingFlags)).Length)
                     criteria.Add(Restrictions.InG("Flags", flags));
 
                 criteria.Add(
@@ -272,24 +272,24 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                                    .SetProjection(Projections.Distinct(Projections.Property("Flags"))).List<SingleReadingFlags>()
                                    select distinctFlag).ToList();
 
-                availaibality.HasAfterMeal = readingFlags.Contains(SingleReadingFlags.AfterMeal);
+                availaibality.HasAfterMeal = readingFlags.Contains(SingleReadingFlags.PostMeal);
                 availaibality.HasLogbook = readingFlags.Contains(SingleReadingFlags.Logbook);
-                availaibality.HasBeforeMeal = readingFlags.Contains(SingleReadingFlags.BeforeMeal);
+                availaibality.HasBeforeMeal = readingFlags.Contains(SingleReadingFlags.PreMeal);
                 availaibality.HasNoMark = readingFlags.Contains(SingleReadingFlags.None);
                 availaibality.HasFasting = readingFlags.Contains(SingleReadingFlags.Fasting);
 
                 availaibality.HasContourLink = snFlags.Any(sn =>
-                    sn != null && sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.CLINK)));
+                    sn != null && sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourLink)));
 
                 availaibality.HasContourPlus = snFlags.Any(sn =>
-                        sn != null && sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.CPLUS)));
+                        sn != null && sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourPlus)));
 
                 availaibality.HasContourTs = snFlags.Any(sn =>
-                        sn == null || sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.CTS)));
+                        sn == null || sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourTS)));
 
                 availaibality.HasOnyx = snFlags.Any(sn => 
-                        sn != null && (sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.User_Interface_04))
-                                    || sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.User_Interface_05))));
+                        sn != null && (sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.Onyx))
+                                    || sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.OnyxH))));
             }
             return availaibality;
         }
@@ -300,7 +300,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
             {
                 return
                     session.CreateCriteria<SingleReading>().Add(Restrictions.Eq("PatientId", patientId)).Add(
-                        Restrictions.Eq("Flags", SingleReadingFlags.AfterMeal)).SetProjection(
+                        Restrictions.Eq("Flags", SingleReadingFlags.PostMeal)).SetProjection(
                         Projections.Count("Id")).UniqueResult<int>() > 0;
             }
         }
@@ -311,7 +311,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
             {
                 return
                     session.CreateCriteria<SingleReading>().Add(Restrictions.Eq("PatientId", patientId)).Add(
-                        Restrictions.Eq("Flags", SingleReadingFlags.BeforeMeal)).SetProjection(
+                        Restrictions.Eq("Flags", SingleReadingFlags.PreMeal)).SetProjection(
                         Projections.Count("Id")).UniqueResult<int>() > 0;
             }
         }
@@ -357,7 +357,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                 return
                     session.CreateCriteria<SingleReading>()
                         .Add(Restrictions.Eq("PatientId", patientId))
-                        .Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CLINK))).
+                        .Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourLink))).
                         SetProjection(Projections.Count("Id")).UniqueResult<int>() > 0;
             }
         }
@@ -371,7 +371,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                         .Add(Restrictions.Eq("PatientId", patientId))
                         .Add(
                             Restrictions.Or(
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CTS)),
+                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourTS)),
                                 Restrictions.IsNull("DeviceSN")
                         ))
                         .SetProjection(Projections.Count("Id")).UniqueResult<int>() > 0;
@@ -385,7 +385,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                 return
                     session.CreateCriteria<SingleReading>()
                         .Add(Restrictions.Eq("PatientId", patientId))
-                        .Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.CPLUS)))
+                        .Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourPlus)))
                         .SetProjection(Projections.Count("Id")).UniqueResult<int>() > 0;
             }
         }
@@ -398,8 +398,8 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                     session.CreateCriteria<SingleReading>()
                         .Add(Restrictions.Eq("PatientId", patientId))
                         .Add(Restrictions.Or(
-                             Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.User_Interface_04)),
-                             Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.User_Interface_05))))
+                             Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.Onyx)),
+                             Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.OnyxH))))
                         .SetProjection(Projections.Count("Id")).UniqueResult<int>() > 0;
             }
         }
@@ -507,7 +507,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
             {
                 return session.CreateCriteria<SingleReading>()
                     .Add(Restrictions.Eq("PatientId", patientId))
-                    .SetProjection(Projections.Min(Projections.Property("Timestamp"))).UniqueResult<DateTime>();
+                    .SetProjection(Projections.Min(Projections.Property("Timestamp"))).UniqueResult<DateTime?>();
             }
         }
 
@@ -517,7 +517,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
             {
                 return session.CreateCriteria<SingleReading>()
                     .Add(Restrictions.Eq("PatientId", patientId))
-                    .SetProjection(Projections.Max(Projections.Property("Timestamp"))).UniqueResult<DateTime>();
+                    .SetProjection(Projections.Max(Projections.Property("Timestamp"))).UniqueResult<DateTime?>();
             }
         }
 
@@ -563,6 +563,29 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
             }
         }
 
+        public bool HasNext(Guid patientId, DateTime timestamp)
+        {
+            using (var session = _sessionFactory.OpenStatelessSession())
+            {
+                return session.CreateCriteria<SingleReading>()
+                    .Add(Restrictions.Eq("PatientId", patientId))
+                    .Add(Restrictions.Gt("Timestamp", timestamp))
+                    .SetProjection(Projections.Count("Id")).UniqueResult<int>() > 0;
+            }
+        }
+
+        public void ClearReadings(Guid patientId)
+        {
+            using (var session = _sessionFactory.OpenStatelessSession())
+            using (ITransaction tx = session.BeginTransaction())
+            {
+                session.CreateQuery("DELETE FROM SingleReading as sr WHERE sr.PatientId = :patientId")
+                    .SetParameter("patientId", patientId)
+                    .ExecuteUpdate();
+                tx.Commit();
+            }
+        }
+
         public bool HasReadings(Guid patientId, IList<Guid> visitsIds)
         {
             using (var session = _sessionFactory.OpenStatelessSession())
@@ -598,7 +621,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
 
         public void AppendReadings(Guid patientId, ReadingsCollection readings, IStatelessSession session)
         {
-            foreach (SingleReading r in readings)
+            foreach (SingleReading r in (IEnumerable<SingleReading>)readings)
             {
                 bool exist = false;
 

@@ -36,6 +36,7 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure
 		{
 			NhibernateConfig = new Configuration();
 			var dpath = GetDbLocation();
+			var isNewDatabase = !System.IO.File.Exists(dpath);
 
 			var props = new Dictionary<string, string>
 			            {
@@ -44,17 +45,30 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure
 			            	{"connection.driver_class", "NHibernate.Driver.SQLite20Driver"},
 			            	{
 			            		"connection.connection_string",
-			            		string.Format("Data Source={0}; Version=3; Password=DB_PASSWORD_PLACEHOLDER;UseUTF8Encoding=True;", dpath)
-			            	},
-			            	{
-			            		"proxyfactory.factory_class",
-			            		"NHibernate.ByteCode.LinFu.ProxyFactoryFactory, NHibernate.ByteCode.LinFu"
+			            		string.Format("Data Source={0}; Version=3; UseUTF8Encoding=True;", dpath)
 			            	},
 			            };
 			NhibernateConfig.SetProperties(props);
 			_sessionFactory = NhibernateConfig.BuildSessionFactory();
 
 			AppendMappingAssembly("Almevo.DiabetesCare.DomainModel");
+
+			if (isNewDatabase) CreateDatabase();
+		}
+
+		/// <summary>
+		/// Lays the v11 schema into a new database file; DatabaseUpgrader brings it to the current version.
+		/// </summary>
+		private static void CreateDatabase()
+		{
+			using (var script = new System.IO.StreamReader(typeof(NHibernateHelper).Assembly
+				.GetManifestResourceStream("Almevo.DiabetesCare.DomainModel.Schema.v11.sql")))
+			using (var session = _sessionFactory.OpenStatelessSession())
+			using (var command = session.Connection.CreateCommand())
+			{
+				command.CommandText = script.ReadToEnd();
+				command.ExecuteNonQuery();
+			}
 		}
 
 		public static string NetworkPath { get; set; }
@@ -128,7 +142,7 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure
 				_sessionFactory.Close();
 		}
 
-		private static string GetDbLocation()
+		public static string GetDbLocation()
 		{
 			return NetworkPath ?? GetLocalDbLocation();
 		}
@@ -137,8 +151,8 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure
 		{
 			return System.IO.Path.Combine(
 				System.IO.Path.GetDirectoryName(
-					typeof(NHibernateHelper).Assembly.CodeBase),
-				"system.db").Replace("file:\\", "");
+					new Uri(typeof(NHibernateHelper).Assembly.CodeBase).LocalPath),
+				"system.db");
 		}
 	}
 }

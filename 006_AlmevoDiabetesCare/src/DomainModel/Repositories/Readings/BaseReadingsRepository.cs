@@ -15,9 +15,9 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
             List<object> flags = new List<object>();
 
             if (afterMeal)
-                flags.Add(SingleReadingFlags.AfterMeal);
+                flags.Add(SingleReadingFlags.PostMeal);
             if (beforeMeal)
-                flags.Add(SingleReadingFlags.BeforeMeal);
+                flags.Add(SingleReadingFlags.PreMeal);
             if (logbook)
                 flags.Add(SingleReadingFlags.Logbook);
             if (noMark)

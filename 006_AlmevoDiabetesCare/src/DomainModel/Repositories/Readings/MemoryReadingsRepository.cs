@@ -53,11 +53,11 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 			enumerable =
 				enumerable.Where(
 					r =>
-					!(!(r.Flags == SingleReadingFlags.AfterMeal & afterMeal)
-					&& !(r.Flags == SingleReadingFlags.BeforeMeal & beforeMeal)
+					!(!(r.Flags == SingleReadingFlags.PostMeal & afterMeal)
+					&& !(r.Flags == SingleReadingFlags.PreMeal & beforeMeal)
 					&& !(r.Flags == SingleReadingFlags.Logbook & logbook)
 					&& !(r.Flags == SingleReadingFlags.Fasting & fasting))
-			|| r.Flags == SingleReadingFlags.NoMark & noMark
+			|| r.Flags == SingleReadingFlags.None & noMark
 				);
 			foreach (var singleReading in enumerable)
 			{
@@ -136,17 +136,17 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 
 		public bool HasAfterMeal(Guid patientId)
 		{
-			return _readings.Any(r => EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.AfterMeal));
+			return _readings.Any(r => EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.PostMeal));
 		}
 
 		public bool HasBeforeMeal(Guid patientId)
 		{
-			return _readings.Any(r => EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.BeforeMeal));
+			return _readings.Any(r => EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.PreMeal));
 		}
 
 		public bool HasNoMark(Guid patientId)
 		{
-			return _readings.Any(r => r.Flags == SingleReadingFlags.NoMark);
+			return _readings.Any(r => r.Flags == SingleReadingFlags.None);
 		}
 
 		public bool HasLogbook(Guid patientId)
@@ -166,7 +166,7 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 
 		public bool HasContourTS(Guid patientId)
 		{
-			return _readings.Any(r => r.GlucometerType == DeviceType.Contour);
+			return _readings.Any(r => r.GlucometerType == DeviceType.ContourTS);
 		}
 
 		public bool HasContourPlus(Guid patientId)
@@ -176,7 +176,7 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 
 		public bool HasOnyx(Guid patientId)
 		{
-			return _readings.Any(r => r.GlucometerType == DeviceType.OnyxII || r.GlucometerType == DeviceType.Breeze2);
+			return _readings.Any(r => r.GlucometerType == DeviceType.Onyx || r.GlucometerType == DeviceType.OnyxH);
 		}
 
 		public FlagsAvailability GetFlagsAvailability(Guid patientId)

@@ -51,7 +51,7 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
                                        (showCP && r.DeviceSN != null && r.DeviceSN.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourPlus))) ||
                                        (showCTS && (r.DeviceSN == null || r.DeviceSN.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourTS)))) ||
                                        (showOnyx && r.DeviceSN != null && r.DeviceSN.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.Onyx))) ||
-                                       (showOnyx && r.DeviceSN != null && r.DeviceSN.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.Defender))));
+                                       (showOnyx && r.DeviceSN != null && r.DeviceSN.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.OnyxH))));
 
             result = result.Where(r => flagList.Contains(r.Flags));
             result = result.Where(r => r.Timestamp >= from.Date && r.Timestamp <= to.Date.AddDays(1).AddSeconds(-1));
@@ -145,7 +145,7 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 
         public void AppendReadings(Guid patientId, ReadingsCollection readings,IStatelessSession session)
         {
-            foreach (var reading in readings)
+            foreach (var reading in (IEnumerable<SingleReading>)readings)
             {
                 var isDublicate = false;
                 var dublicates = session.CreateCriteria(typeof (SingleReading)).Add(Restrictions.Eq("PatientId", patientId))
@@ -233,12 +233,12 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 
         public bool HasAfterMeal(Guid patientId)
         {
-            return _readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.AfterMeal));
+            return _readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.PostMeal));
         }
 
         public bool HasBeforeMeal(Guid patientId)
         {
-            return _readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.BeforeMeal));
+            return _readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.PreMeal));
         }
 
         public bool HasNoMark(Guid patientId)
@@ -273,7 +273,7 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 
         public bool HasOnyx(Guid patientId)
         {
-            return _readings.Any(r => r.GlucometerType == DeviceType.Onyx || r.GlucometerType == DeviceType.Defender);
+            return _readings.Any(r => r.GlucometerType == DeviceType.Onyx || r.GlucometerType == DeviceType.OnyxH);
         }
 
         public FlagsAvailability GetFlagsAvailability(Guid patientId)

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using Almevo.DiabetesCare.Commons;
+using Almevo.DiabetesCare.Commons.Repositories;
+using Almevo.DiabetesCare.Commons.Repositories.Embeded;
+using Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure;
+using Almevo.DiabetesCare.DomainModel.Upgrading.Services;
+using StructureMap;
+using Xunit;
+
+namespace Almevo.DiabetesCare.Tests.DataLayer
+{
+    /// <summary>
+    /// NHibernateHelper and ObjectFactory are static: tests that use a database run one at a time
+    /// </summary>
+    [CollectionDefinition("Database")]
+    public class DatabaseCollection
+    {
+    }
+
+    /// <summary>
+    /// Points the program at a new database file of its own and upgrades it as the start does
+    /// </summary>
+    public static class TestDatabase
+    {
+        private static bool _initialized;
+
+        public static string Create()
+        {
+            return Open(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"), true);
+        }
+
+        public static string Open(string path, bool upgrade)
+        {
+            if (!_initialized)
+            {
+                ObjectFactory.Initialize(x =>
+                {
+                    x.For<IPatientRepository>().Use<StandardPatientRepository>();
+                    x.For<ICommentsRepository>().Use<StandardCommentsRepository>();
+                    x.For<IReadingsRepository>().Use<StandardReadingsRepository>();
+                    x.For<INormRepository>().Use<StandardNormRepository>();
+                    x.For<IPatientIntervalsRepository>().Use<StandardPatientIntervalsRepository>();
+                    x.For<ISettingsRepository>().Use<StandardSettingsRepository>();
+                    x.Scan(e =>
+                    {
+                        e.AssembliesFromApplicationBaseDirectory(a => a.FullName.StartsWith("Almevo.DiabetesCare"));
+                        e.WithDefaultConventions();
+                    });
+                });
+                _initialized = true;
+            }
+            NHibernateHelper.Disconnect();
+            NHibernateHelper.CleanConfig();
+            NHibernateHelper.NetworkPath = path;
+            if (upgrade) Assert.True(Get<IDatabaseUpgrader>().UpgradeDatabase());
+            return path;
+        }
+
+        public static T Get<T>()
+        {
+            return ObjectFactory.GetInstance<T>();
+        }
+    }
+}
