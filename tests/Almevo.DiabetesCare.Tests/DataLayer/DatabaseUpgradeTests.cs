@@ -53,7 +53,7 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
             var patient = TestDatabase.Get<IPatientRepository>().Get(patientId);
             Assert.Equal("Nowak", patient.LastName);
             var readings = TestDatabase.Get<IReadingsRepository>().Load(patientId, new DateTime(2010, 2, 1), new DateTime(2010, 2, 1));
-            Assert.Equal(2, readings.Count == 1 ? readings[0].Count : 0);
+            Assert.Equal(2, TestDatabase.ReadingsOf(readings).Count);
             Assert.Equal(180m, readings.MaxReading);
             Assert.Single(TestDatabase.Get<ICommentsRepository>().FindVisits(patientId));
         }

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Almevo.DiabetesCare.Commons.Collections;
+using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using Almevo.DiabetesCare.Commons;
 using Almevo.DiabetesCare.Commons.Repositories;
 using Almevo.DiabetesCare.Commons.Repositories.Embeded;
@@ -55,6 +59,11 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
             NHibernateHelper.NetworkPath = path;
             if (upgrade) Assert.True(Get<IDatabaseUpgrader>().UpgradeDatabase());
             return path;
+        }
+
+        public static List<SingleReading> ReadingsOf(ReadingsCollection readings)
+        {
+            return ((IEnumerable<SingleReading>)readings).ToList();
         }
 
         public static T Get<T>()
