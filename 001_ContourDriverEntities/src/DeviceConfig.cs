@@ -16,6 +16,17 @@ namespace ContourDriver.Entities
     private string serial;
     private System.DateTime dateTime;
     private int resultsCount;
+    private string usbDevicePath;
+    private bool lightOn;
+    private bool twentyFourHourTime;
+    private bool soundOn;
+    private int preMealLowNorm;
+    private int preMealHighNorm;
+    private int postMealLowNorm;
+    private int postMealHighNorm;
+    private int normMinLimit;
+    private int normMaxLimit;
+    private Enums.UnitsMode unitsMode;
     public Enums.DeviceMode Mode
     {
       get => this.mode;
@@ -50,6 +61,61 @@ namespace ContourDriver.Entities
     {
       get => this.resultsCount;
       set => this.resultsCount = value;
+    }
+    public string UsbDevicePath
+    {
+      get => this.usbDevicePath;
+      set => this.usbDevicePath = value;
+    }
+    public bool LightOn
+    {
+      get => this.lightOn;
+      set => this.lightOn = value;
+    }
+    public bool TwentyFourHourTime
+    {
+      get => this.twentyFourHourTime;
+      set => this.twentyFourHourTime = value;
+    }
+    public bool SoundOn
+    {
+      get => this.soundOn;
+      set => this.soundOn = value;
+    }
+    public int PreMealLowNorm
+    {
+      get => this.preMealLowNorm;
+      set => this.preMealLowNorm = value;
+    }
+    public int PreMealHighNorm
+    {
+      get => this.preMealHighNorm;
+      set => this.preMealHighNorm = value;
+    }
+    public int PostMealLowNorm
+    {
+      get => this.postMealLowNorm;
+      set => this.postMealLowNorm = value;
+    }
+    public int PostMealHighNorm
+    {
+      get => this.postMealHighNorm;
+      set => this.postMealHighNorm = value;
+    }
+    public int NormMinLimit
+    {
+      get => this.normMinLimit;
+      set => this.normMinLimit = value;
+    }
+    public int NormMaxLimit
+    {
+      get => this.normMaxLimit;
+      set => this.normMaxLimit = value;
+    }
+    public Enums.UnitsMode UnitsMode
+    {
+      get => this.unitsMode;
+      set => this.unitsMode = value;
     }
     /// <summary>
     /// Until set, the limits and ResultsCount stay zero, Prefix and Serial stay null, and DateTime

@@ -1,6 +1,8 @@
 using System;
 using System.Text;
 using Almevo.DiabetesCare.Commons.Collections;
+using System.Collections.Generic;
+using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using System.Windows;
 using System.IO;
 using Almevo.DiabetesCare.Globalization;
@@ -50,7 +52,7 @@ namespace Almevo.DiabetesCare.Commons
                 fs.Write(LocalizedTechnicalTextsService.Loc(this, "TxtMeassureUnit"));
                 fs.Write(Environment.NewLine);
 
-                foreach (var item in readings)
+                foreach (var item in (IEnumerable<SingleReading>)readings)
                 {
                     fs.Write(item.Timestamp.ToString());
                     fs.Write(_separator);

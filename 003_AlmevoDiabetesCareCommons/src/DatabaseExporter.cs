@@ -173,7 +173,7 @@ namespace Almevo.DiabetesCare.Commons
                 //add readings if needed
                 if (this.ExportPatientData)
                 {
-                    foreach (var item2 in readings.Load(item.Id, SqlDateTime.MinValue.Value, 
+                    foreach (var item2 in (IEnumerable<SingleReading>)readings.Load(item.Id, SqlDateTime.MinValue.Value, 
                                                         SqlDateTime.MaxValue.Value.AddDays(-1)))
                         databaseExport.Readings.Add(SingleReadingExportAssembler.Translate(item2));
                     //add visits also

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Threading;
 using Almevo.DiabetesCare.Commons.Entities;
 using Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure;
-using Almevo.DiabetesCare.DomainModel.TransactionInfrastructure;
 using StructureMap;
 
 namespace Almevo.DiabetesCare.Commons

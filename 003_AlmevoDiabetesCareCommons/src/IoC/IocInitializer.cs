@@ -4,13 +4,9 @@
  * run before code that resolves from ObjectFactory, such as the lock renew loop.
  */
 using Almevo.DiabetesCare.Commons;
-using Almevo.DiabetesCare.Commons.Contexts;
 using Almevo.DiabetesCare.Commons.Repositories;
 using Almevo.DiabetesCare.Commons.Repositories.Embeded;
 using Almevo.DiabetesCare.Commons.Services;
-using Almevo.DiabetesCare.Commons.Settings;
-using Almevo.DiabetesCare.DomainModel.Alarms.Services;
-using Almevo.DiabetesCare.DomainModel.Statistics.StatisticsUnit;
 using StructureMap;
 
 namespace Almevo.DiabetesCare.Commons.IoC

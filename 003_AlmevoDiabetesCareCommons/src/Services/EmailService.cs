@@ -4,6 +4,7 @@
  * swallowed, so reporting never throws to the caller.
  */
 using System;
+using System.Configuration;
 using System.Net.Mail;
 using System.Net;
 using System.Net.Sockets;
@@ -32,13 +33,15 @@ namespace Almevo.DiabetesCare.Commons.Services
                     System.Environment.UserName,
                     ex.ToString());
                 
-                // Sends over the network on port 587 with SSL, authenticating as the sender
-                // address rather than the Windows user.
+                // Sends over the network to the SMTP host, port and SSL of the settings SmtpHost,
+                // SmtpPort and SmtpEnableSsl (smtp.gmail.com, 587 and SSL when unset),
+                // authenticating as the sender address rather than the Windows user.
+                var settings = ConfigurationManager.AppSettings;
                 var smtp = new SmtpClient
                 {
-                    Host = "smtp.gmail.com",
-                    Port = 587,
-                    EnableSsl = true,
+                    Host = settings["SmtpHost"] ?? "smtp.gmail.com",
+                    Port = int.Parse(settings["SmtpPort"] ?? "587"),
+                    EnableSsl = bool.Parse(settings["SmtpEnableSsl"] ?? "true"),
                     DeliveryMethod = SmtpDeliveryMethod.Network,
                     UseDefaultCredentials = false,
                     Credentials = new NetworkCredential(from.Address, "<SMTP_PASSWORD>")

@@ -5,8 +5,7 @@ using System.Linq;
 using Almevo.DiabetesCare.Commons.Collections;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using Almevo.DiabetesCare.Commons;
-using Almevo.DiabetesCare.Commons.Repositories;
-using Almevo.DiabetesCare.Commons.Repositories.Embeded;
+using Almevo.DiabetesCare.Commons.IoC;
 using Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure;
 using Almevo.DiabetesCare.DomainModel.Upgrading.Services;
 using StructureMap;
@@ -27,8 +26,6 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
     /// </summary>
     public static class TestDatabase
     {
-        private static bool _initialized;
-
         public static string Create()
         {
             return Open(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"), true);
@@ -36,24 +33,7 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
 
         public static string Open(string path, bool upgrade)
         {
-            if (!_initialized)
-            {
-                ObjectFactory.Initialize(x =>
-                {
-                    x.For<IPatientRepository>().Use<StandardPatientRepository>();
-                    x.For<ICommentsRepository>().Use<StandardCommentsRepository>();
-                    x.For<IReadingsRepository>().Use<StandardReadingsRepository>();
-                    x.For<INormRepository>().Use<StandardNormRepository>();
-                    x.For<IPatientIntervalsRepository>().Use<StandardPatientIntervalsRepository>();
-                    x.For<ISettingsRepository>().Use<StandardSettingsRepository>();
-                    x.Scan(e =>
-                    {
-                        e.AssembliesFromApplicationBaseDirectory(a => a.FullName.StartsWith("Almevo.DiabetesCare"));
-                        e.WithDefaultConventions();
-                    });
-                });
-                _initialized = true;
-            }
+            IocInitializer.Initialize();
             NHibernateHelper.Disconnect();
             NHibernateHelper.CleanConfig();
             NHibernateHelper.NetworkPath = path;

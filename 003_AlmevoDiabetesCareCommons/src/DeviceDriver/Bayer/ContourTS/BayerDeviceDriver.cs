@@ -10,7 +10,6 @@ using ContourDriver;
 using ContourDriver.Entities;
 using ContourDriver.Enums;
 using ContourDriver.Onyx;
-using ContourDriver.Onyx.Services;
 
 using log4net;
 
@@ -25,9 +24,6 @@ using Almevo.DiabetesCare.DomainModel.Readings.Enums;
 using SdNcenter.Bdc.ContourWirelessDriver.Interfaces;
 
 using DeviceMode = ContourDriver.Enums.DeviceMode;
-using ErrorEventArgs = Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.EventsArgs.ErrorEventArgs;
-using NormsEventArgs = Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.EventsArgs.NormsEventArgs;
-using ProgressEventArgs = Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.EventsArgs.ProgressEventArgs;
 using SignalEventArgs = ContourDriver.SignalEventArgs;
 
 namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
@@ -54,10 +50,10 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
             new Dictionary<DeviceType, ITextProtocol>
                 {
                     { DeviceType.ContourTS, new ContourProtocol() }, 
-                    { DeviceType.ContourLINK, new ContourProtocol() }, 
-                    { DeviceType.ContourNext, new ContourProtocol() }, 
+                    { DeviceType.ContourLink, new ContourProtocol() }, 
+                    { DeviceType.ContourPlus, new ContourProtocol() }, 
                     { DeviceType.Onyx, new OnyxProtocol() }, 
-                    { DeviceType.OnyxPlus, new OnyxProtocol() }
+                    { DeviceType.OnyxH, new OnyxProtocol() }
                 };
 
         /// <summary>
@@ -218,7 +214,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         public event EventHandler<EventArgs> OnConnectionCancelled;
 
         /// <summary>Occurs when the device date and time differ from the computer.</summary>
-        public event EventHandler<EventsArgs.DateTimeIncorrectEventArgs> OnDateTimeIncorrect;
+        public event EventHandler<DateTimeIncorrectEventArgs> OnDateTimeIncorrect;
 
         /// <summary>Occurs when the device norms are to be checked.</summary>
         public event EventHandler<NormsEventArgs> OnCheckNorms;
@@ -253,13 +249,13 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 {
                     case DeviceType.ContourTS:
                         return "Ascensia ContourTS";
-                    case DeviceType.ContourLINK:
+                    case DeviceType.ContourLink:
                         return "Ascensia ContourLINK";
-                    case DeviceType.ContourNext:
+                    case DeviceType.ContourPlus:
                         return "Ascensia Contour plus";
                     case DeviceType.Onyx:
                         return "Ascensia Contour plus ONE";
-                    case DeviceType.OnyxPlus:
+                    case DeviceType.OnyxH:
                         return "Ascensia Contour plus ONE";
                     default:
                         return "Ascensia ContourTS";
@@ -293,6 +289,11 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         /// <param name="autoconnect">if set to <c>true</c> [autoconnect].</param>
         /// <param name="portName">Name of the port.</param>
         /// <returns>True if operation is successful, otherwise false</returns>
+        public bool ClearDeviceMemory()
+        {
+            throw new NotImplementedException();
+        }
+
         public bool ConnectContour(bool autoconnect, string portName)
         {
             this._cancel = new AutoResetEvent(false);
@@ -423,17 +424,17 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
 
                 if (reading.IsFasting)
                 {
-                    sr.Flags |= SingleReadingFlags.NotRelatedToMeal;
+                    sr.Flags |= SingleReadingFlags.Fasting;
                 }
 
                 if (reading.IsPostmeal)
                 {
-                    sr.Flags |= SingleReadingFlags.AfterMeal;
+                    sr.Flags |= SingleReadingFlags.PostMeal;
                 }
 
                 if (reading.IsPremeal)
                 {
-                    sr.Flags |= SingleReadingFlags.BeforeMeal;
+                    sr.Flags |= SingleReadingFlags.PreMeal;
                 }
 
                 this.readings.Add(sr);
@@ -480,7 +481,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
             {
                 this.OnDownloadingProgress(
                     this, 
-                    new EventsArgs.ProgressEventArgs
+                    new ProgressEventArgs
                         {
                             DeviceType = DeviceType.Onyx, 
                             MeasurementsDownloaded = e.Downloaded,
@@ -873,7 +874,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 {
                     this.OnDateTimeIncorrect(
                         this, 
-                        new EventsArgs.DateTimeIncorrectEventArgs
+                        new DateTimeIncorrectEventArgs
                             {
                                 CurrentDateOnComputer = DateTime.Now, 
                                 CurrentDateOnDevice = this._currentDeviceConfig.DateTime
@@ -992,7 +993,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 {
                     this.OnDateTimeIncorrect(
                         this, 
-                        new EventsArgs.DateTimeIncorrectEventArgs
+                        new DateTimeIncorrectEventArgs
                             {
                                 CurrentDateOnComputer = DateTime.Now, 
                                 CurrentDateOnDevice = this._currentDeviceConfig.DateTime
@@ -1036,7 +1037,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
             stopwatch.Start();
 
             if (this.OnCheckNorms != null
-                && this._currentDeviceConfig.Prefix == DeviceTypeHelper.ToSNPrefix(DeviceType.ContourNext)
+                && this._currentDeviceConfig.Prefix == DeviceTypeHelper.ToSNPrefix(DeviceType.ContourPlus)
                 && this._currentDeviceConfig.Mode == DeviceMode.Remote)
             {
                 this.OnCheckNorms(
@@ -1271,6 +1272,11 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
             {
                 return this._deviceDate;
             }
+
+            set
+            {
+                this._deviceDate = value;
+            }
         }
 
         /// <summary>Gets the unique identifier.</summary>
@@ -1309,14 +1315,14 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                     return DeviceType.ContourTS;
                 }
 
-                if (this._deviceSerrialNumber.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourLINK)))
+                if (this._deviceSerrialNumber.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourLink)))
                 {
-                    return DeviceType.ContourLINK;
+                    return DeviceType.ContourLink;
                 }
 
-                if (this._deviceSerrialNumber.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourNext)))
+                if (this._deviceSerrialNumber.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourPlus)))
                 {
-                    return DeviceType.ContourNext;
+                    return DeviceType.ContourPlus;
                 }
 
                 if (this._deviceSerrialNumber.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.Onyx)))
@@ -1324,9 +1330,9 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                     return DeviceType.Onyx;
                 }
 
-                if (this._deviceSerrialNumber.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.OnyxPlus)))
+                if (this._deviceSerrialNumber.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.OnyxH)))
                 {
-                    return DeviceType.OnyxPlus;
+                    return DeviceType.OnyxH;
                 }
 
                 return DeviceType.None;
@@ -1374,7 +1380,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
 
             foreach (DeviceType type in Enum.GetValues(typeof(DeviceType)))
             {
-                string[] revisions = DeviceTypeHelper.ListRevisions(type);
+                string[] revisions = DeviceTypeHelper.ListRevisions(type).ToArray();
 
                 foreach (string revision in revisions)
                 {
@@ -1413,15 +1419,15 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 var assembly = Assembly.GetExecutingAssembly();
                 Stream stream = null;
 
-                if (this.GlucometerType == DeviceType.ContourLINK)
+                if (this.GlucometerType == DeviceType.ContourLink)
                 {
                     stream = assembly.GetManifestResourceStream("Almevo.DiabetesCare.Commons.Media.ContourLink.jpg");
                 }
-                else if (this.GlucometerType == DeviceType.ContourNext)
+                else if (this.GlucometerType == DeviceType.ContourPlus)
                 {
                     stream = assembly.GetManifestResourceStream("Almevo.DiabetesCare.Commons.Media.ContourPlus.jpg");
                 }
-                else if (this.GlucometerType == DeviceType.Onyx || this.GlucometerType == DeviceType.OnyxPlus)
+                else if (this.GlucometerType == DeviceType.Onyx || this.GlucometerType == DeviceType.OnyxH)
                 {
                     stream = assembly.GetManifestResourceStream("Almevo.DiabetesCare.Commons.Media.Onyx.jpg");
                 }
@@ -1461,34 +1467,34 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         {
             var summary = new DeviceDownloadSummary();
 
-            if ((this.GlucometerType == DeviceType.ContourNext || this.GlucometerType == DeviceType.Onyx
-                 || this.GlucometerType == DeviceType.OnyxPlus) && this._currentDeviceConfig != null)
+            if ((this.GlucometerType == DeviceType.ContourPlus || this.GlucometerType == DeviceType.Onyx
+                 || this.GlucometerType == DeviceType.OnyxH) && this._currentDeviceConfig != null)
             {
                 summary.ReadingsCount = this.readings.Count;
 
                 if (this._currentDeviceConfig.Mode == DeviceMode.DirectComport)
                 {
-                    summary.DeviceMode = DomainModel.Readings.Enums.DeviceMode.BgunWithMarks;
+                    summary.DeviceMode = DomainModel.Readings.Enums.DeviceMode.L1;
                 }
 
                 if (this._currentDeviceConfig.Mode == DeviceMode.Remote)
                 {
-                    summary.DeviceMode = DomainModel.Readings.Enums.DeviceMode.LOG;
-                    summary.BeforeMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.BeforeMeal));
-                    summary.AfterMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.AfterMeal));
+                    summary.DeviceMode = DomainModel.Readings.Enums.DeviceMode.L2;
+                    summary.BeforeMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.PreMeal));
+                    summary.AfterMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.PostMeal));
 
                     if (summary.ReadingsCount > 0)
                     {
-                        if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.BeforeMeal)))
+                        if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.PreMeal)))
                         {
                             summary.BeforeMealAvg =
-                                Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.BeforeMeal)).Average(r => r.Value), 1);
+                                Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.PreMeal)).Average(r => r.Value), 1);
                         }
 
-                        if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.AfterMeal)))
+                        if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.PostMeal)))
                         {
                             summary.AfterMealAvg =
-                                Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.AfterMeal)).Average(r => r.Value), 1);
+                                Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.PostMeal)).Average(r => r.Value), 1);
                         }
                     }
 
@@ -1502,26 +1508,26 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
 
                 if (this._currentDeviceConfig.Mode == DeviceMode.Unknown)
                 {
-                    summary.DeviceMode = DomainModel.Readings.Enums.DeviceMode.UnknownMode;
+                    summary.DeviceMode = DomainModel.Readings.Enums.DeviceMode.None;
                 }
 
-                if (this.GlucometerType == DeviceType.Onyx || this.GlucometerType == DeviceType.OnyxPlus)
+                if (this.GlucometerType == DeviceType.Onyx || this.GlucometerType == DeviceType.OnyxH)
                 {
                     summary.HighNorm = this._currentDeviceConfig.HighNorm;
                     summary.LowNorm = this._currentDeviceConfig.LowNorm;
                     summary.PreMealHighNorm = this._currentDeviceConfig.PreMealHighNorm;
                     summary.PreMealLowNorm = this._currentDeviceConfig.PreMealLowNorm;
-                    summary.FastingCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.NotRelatedToMeal));
+                    summary.FastingCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.Fasting));
                     summary.NoMarkCount = this.readings.Count(r => r.Flags == SingleReadingFlags.None);
-                    summary.BeforeMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.BeforeMeal));
-                    summary.AfterMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.AfterMeal));
+                    summary.BeforeMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.PreMeal));
+                    summary.AfterMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.PostMeal));
 
                     if (summary.ReadingsCount > 0)
                     {
-                        if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.NotRelatedToMeal)))
+                        if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.Fasting)))
                         {
                             summary.FastingAvg =
-                                Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.NotRelatedToMeal)).Average(r => r.Value), 1);
+                                Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.Fasting)).Average(r => r.Value), 1);
                         }
                     }
 
@@ -1564,34 +1570,34 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 return summary;
             }
 
-            if ((this.GlucometerType == DeviceType.Onyx || this.GlucometerType == DeviceType.OnyxPlus)
+            if ((this.GlucometerType == DeviceType.Onyx || this.GlucometerType == DeviceType.OnyxH)
                 && this._currentDeviceConfig == null)
             {
                 summary.ReadingsCount = this.readings.Count;
-                summary.DeviceMode = DomainModel.Readings.Enums.DeviceMode.LOG;
+                summary.DeviceMode = DomainModel.Readings.Enums.DeviceMode.L2;
                 summary.DeviceType = this.GlucometerType;
-                summary.BeforeMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.BeforeMeal));
-                summary.AfterMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.AfterMeal));
-                summary.FastingCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.NotRelatedToMeal));
+                summary.BeforeMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.PreMeal));
+                summary.AfterMealCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.PostMeal));
+                summary.FastingCount = this.readings.Count(r => r.Flags.HasFlag(SingleReadingFlags.Fasting));
                 summary.NoMarkCount = this.readings.Count(r => r.Flags == SingleReadingFlags.None);
                 if (summary.ReadingsCount > 0)
                 {
-                    if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.BeforeMeal)))
+                    if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.PreMeal)))
                     {
                         summary.BeforeMealAvg =
-                            Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.BeforeMeal)).Average(r => r.Value), 1);
+                            Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.PreMeal)).Average(r => r.Value), 1);
                     }
 
-                    if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.AfterMeal)))
+                    if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.PostMeal)))
                     {
                         summary.AfterMealAvg =
-                            Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.AfterMeal)).Average(r => r.Value), 1);
+                            Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.PostMeal)).Average(r => r.Value), 1);
                     }
 
-                    if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.NotRelatedToMeal)))
+                    if (this.readings.Any(r => r.Flags.HasFlag(SingleReadingFlags.Fasting)))
                     {
                         summary.FastingAvg =
-                            Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.NotRelatedToMeal)).Average(r => r.Value), 1);
+                            Math.Round(this.readings.Where(r => r.Flags.HasFlag(SingleReadingFlags.Fasting)).Average(r => r.Value), 1);
                     }
                 }
 
@@ -1600,7 +1606,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
 
             return new DeviceDownloadSummary
                 {
-                    DeviceMode = DomainModel.Readings.Enums.DeviceMode.UnknownMode, 
+                    DeviceMode = DomainModel.Readings.Enums.DeviceMode.None, 
                     DeviceType = this.GlucometerType, 
                     ReadingsCount = this.readings.Count
                 };

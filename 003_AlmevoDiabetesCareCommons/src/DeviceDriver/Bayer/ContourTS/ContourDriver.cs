@@ -119,7 +119,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         }
 
 
-        public bool Connect()
+        public bool ConnectContour()
         {
             return Connect(true, string.Empty);
         }
@@ -256,7 +256,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 rcm.ReadHelloBytes(stopWatch.Elapsed);
             }
             stopWatch = Stopwatch.StartNew();
-            if (OnCheckNorms != null && _currentDeviceConfig.Prefix == DeviceTypeHelper.ToSNPrefix(DeviceType.ContourPlus) && _currentDeviceConfig.Mode == ContourDeviceMode.Logbook)
+            if (OnCheckNorms != null && _currentDeviceConfig.Prefix == DeviceTypeHelper.ToSNPrefix(DeviceType.ContourPlus) && _currentDeviceConfig.Mode == ContourDeviceMode.Remote)
             {
                 OnCheckNorms(this, new NormsEventArgs { LowNorm = _currentDeviceConfig.LowNorm, HighNorm = _currentDeviceConfig.HighNorm });
                 if (_setNormsResponse.WaitOne())
@@ -342,7 +342,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 {
                     ParseHeader(s);
                     isFirst = false;
-                    if (GlucometerType == DeviceType.Unknown)
+                    if (GlucometerType == DeviceType.None)
                     {
                         dtm.Terminate();
                         throw new Exception("Unknown Glucometer Type");
@@ -397,6 +397,11 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
             get { return _deviceSerrialNumber; }
         }
 
+        public string DeviceSerialNumber
+        {
+            get { return _deviceSerrialNumber; }
+        }
+
         public virtual DeviceType GlucometerType
         {
             get
@@ -407,7 +412,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                     return DeviceType.ContourLink;
                 if (UniqueIdentifier.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourPlus)))
                     return DeviceType.ContourPlus;
-                return DeviceType.Unknown;
+                return DeviceType.None;
             }
         }
 
@@ -484,7 +489,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 if (string.Equals(chunks[4], "mmol/L^P", StringComparison.Ordinal))
                 {
                     reading.OriginalValue = decimal.Parse(chunks[3], CultureInfo.InvariantCulture);
-                    mgdlValue = (decimal) MetricConversionsService.Convert(reading.OriginalValue, Metrics.BloodGlucoseMg, Units.BloodGlucoseMmol);
+                    mgdlValue = (decimal) MetricConversionsService.Convert(reading.OriginalValue, Metrics.BloodGlucose, Units.MG_DL);
                     reading.Value = mgdlValue;
                     reading.OldValue = (int) mgdlValue;
                 }
@@ -514,17 +519,17 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                     {
                         case "A":
                             {
-                                reading.Flags = SingleReadingFlags.High; //Above high normal
+                                reading.Flags = SingleReadingFlags.PostMeal; //Above high normal
                                 break;
                             }
                         case "B":
                             {
-                                reading.Flags = SingleReadingFlags.Low; //Below low normal
+                                reading.Flags = SingleReadingFlags.PreMeal; //Below low normal
                                 break;
                             }
                         case "D": //DC - Delta Check Failed - we use as same as logbook
                             {
-                                reading.Flags = SingleReadingFlags.FromLogbook;
+                                reading.Flags = SingleReadingFlags.Logbook;
                                 break;
                             }
                     }
@@ -569,32 +574,32 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
             if (GlucometerType == DeviceType.ContourPlus && _currentDeviceConfig != null)
             {
                 summary.ReadingsCount = readings.Count;
-                if (_currentDeviceConfig.Mode == ContourDeviceMode.Meter) summary.DeviceMode = DeviceMode.Meter;
-                if (_currentDeviceConfig.Mode == ContourDeviceMode.Logbook)
+                if (_currentDeviceConfig.Mode == ContourDeviceMode.DirectComport) summary.DeviceMode = DeviceMode.L1;
+                if (_currentDeviceConfig.Mode == ContourDeviceMode.Remote)
                 {
-                    summary.DeviceMode = DeviceMode.Logbook;
-                    summary.BeforeMealCount = readings.Count(r => r.Flags == SingleReadingFlags.Low);
-                    summary.AfterMealCount = readings.Count(r => r.Flags == SingleReadingFlags.High);
+                    summary.DeviceMode = DeviceMode.L2;
+                    summary.BeforeMealCount = readings.Count(r => r.Flags == SingleReadingFlags.PreMeal);
+                    summary.AfterMealCount = readings.Count(r => r.Flags == SingleReadingFlags.PostMeal);
 
                     if (summary.ReadingsCount > 0)
                     {
-                        if (readings.Any(r => r.Flags == SingleReadingFlags.Low))
-                            summary.BeforeMealAvg = Math.Round(readings.Where(r => r.Flags == SingleReadingFlags.Low).Average(r => r.Value), 1);
-                        if (readings.Any(r => r.Flags == SingleReadingFlags.High))
-                            summary.AfterMealAvg = Math.Round(readings.Where(r => r.Flags == SingleReadingFlags.High).Average(r => r.Value), 1);
+                        if (readings.Any(r => r.Flags == SingleReadingFlags.PreMeal))
+                            summary.BeforeMealAvg = Math.Round(readings.Where(r => r.Flags == SingleReadingFlags.PreMeal).Average(r => r.Value), 1);
+                        if (readings.Any(r => r.Flags == SingleReadingFlags.PostMeal))
+                            summary.AfterMealAvg = Math.Round(readings.Where(r => r.Flags == SingleReadingFlags.PostMeal).Average(r => r.Value), 1);
                     }
 
                     summary.HighNorm = _currentDeviceConfig.HighNorm;
                     summary.LowNorm = _currentDeviceConfig.LowNorm;
-                    summary.NoMarkCount = readings.Count(r=>r.Flags == SingleReadingFlags.Normal);
-                    summary.LogbookCount = readings.Count(r => r.Flags ==SingleReadingFlags.FromLogbook);
+                    summary.NoMarkCount = readings.Count(r=>r.Flags == SingleReadingFlags.None);
+                    summary.LogbookCount = readings.Count(r => r.Flags ==SingleReadingFlags.Logbook);
                 }
-                if (_currentDeviceConfig.Mode == ContourDeviceMode.Unknown) summary.DeviceMode = DeviceMode.Unknown;
+                if (_currentDeviceConfig.Mode == ContourDeviceMode.Unknown) summary.DeviceMode = DeviceMode.None;
 
                 summary.DeviceType = DeviceType.ContourPlus;
                 return summary;
             }
-            return new DeviceDownloadSummary { DeviceMode = DeviceMode.Unknown, DeviceType = GlucometerType, ReadingsCount = readings.Count };
+            return new DeviceDownloadSummary { DeviceMode = DeviceMode.None, DeviceType = GlucometerType, ReadingsCount = readings.Count };
         }
     }
 }

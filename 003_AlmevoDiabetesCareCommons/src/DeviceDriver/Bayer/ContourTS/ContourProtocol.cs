@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Globalization;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Enums;
-using Almevo.DiabetesCare.Globalization.Localization.Resources.Enums;
 using Almevo.DiabetesCare.Globalization.MetricsLocalization.Conversions;
 using Almevo.DiabetesCare.Globalization.MetricsLocalization;
 using System;
@@ -66,7 +65,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
             if(string.Equals(chunks[4], "mmol/L^P", StringComparison.Ordinal))
             {
                 reading.OriginalValue=decimal.Parse(chunks[3], CultureInfo.InvariantCulture);
-                var converted= (decimal)MetricConversionsService.Convert(reading.OriginalValue, Metrics.Glucose, Units.MgPerDl);
+                var converted= (decimal)MetricConversionsService.Convert(reading.OriginalValue, Metrics.BloodGlucose, Units.MG_DL);
                 reading.Value = converted;
                 reading.OldValue = (int)converted;
             }
@@ -103,9 +102,9 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 // A - after meal, B - before meal, D - other marker
                 switch (chunks[7])
                 {
-                    case "A": reading.Flags = SingleReadingFlags.PostMealTest; break;
-                    case "B": reading.Flags = SingleReadingFlags.PreMealTest; break;
-                    case "D": reading.Flags = SingleReadingFlags.AcetamiAffected; break;
+                    case "A": reading.Flags = SingleReadingFlags.PostMeal; break;
+                    case "B": reading.Flags = SingleReadingFlags.PreMeal; break;
+                    case "D": reading.Flags = SingleReadingFlags.Logbook; break;
                 }
             }
 

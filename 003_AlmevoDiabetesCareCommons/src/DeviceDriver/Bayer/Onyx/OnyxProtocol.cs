@@ -10,7 +10,6 @@ using System.Globalization;
 using System.Linq;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Enums;
-using Almevo.DiabetesCare.Globalization.Localization.Resources.Enums;
 using Almevo.DiabetesCare.Globalization.MetricsLocalization;
 using Almevo.DiabetesCare.Globalization.MetricsLocalization.Conversions;
 
@@ -52,7 +51,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.Onyx
             if (string.Equals(chunks[4], "mmol/L^P", StringComparison.Ordinal))
             {
                 reading.OriginalValue = decimal.Parse(chunks[3], CultureInfo.InvariantCulture);
-                var converted = (decimal)MetricConversionsService.Convert(reading.OriginalValue, Metrics.Glucose, Units.MgPerDl);
+                var converted = (decimal)MetricConversionsService.Convert(reading.OriginalValue, Metrics.BloodGlucose, Units.MG_DL);
                 reading.Value = converted;
                 reading.OldValue = (int)converted;
             }
@@ -86,21 +85,21 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.Onyx
             //Import the flag
             if (!string.IsNullOrEmpty(chunks[6]))
             {
-                // Flags are '/'-separated and combined with OR, so "B/F" sets both PreMealTest and
-                // AquaBreak; unknown letters are ignored.
+                // Flags are '/'-separated and combined with OR, so "B/F" sets both PreMeal and
+                // Fasting; unknown letters are ignored.
                 var flags = chunks[6].Split('/');
                 foreach (var flag in flags)
                 {
                     switch (flag)
                     {
                         case "B":
-                            reading.Flags |= SingleReadingFlags.PreMealTest;
+                            reading.Flags |= SingleReadingFlags.PreMeal;
                             break;
                         case "A":
-                            reading.Flags |= SingleReadingFlags.PostMealTest;
+                            reading.Flags |= SingleReadingFlags.PostMeal;
                             break;
                         case "F":
-                            reading.Flags |= SingleReadingFlags.AquaBreak;
+                            reading.Flags |= SingleReadingFlags.Fasting;
                             break;
 
                     }
