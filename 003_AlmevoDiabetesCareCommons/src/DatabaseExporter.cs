@@ -166,6 +166,7 @@ namespace Almevo.DiabetesCare.Commons
                                          ? patients.List(patientsIds)
                                          : patients.ListAll();
 
+            var exported = 0;
             foreach (var item in plist)
             {
                 databaseExport.Patients.Add(patients.Get(item.Id));
@@ -180,6 +181,8 @@ namespace Almevo.DiabetesCare.Commons
                     foreach (var item2 in comments.GetPatientComments(item.Id, 0, int.MaxValue))
                         databaseExport.Comments.Add(PatientCommentExportAssembler.Translate(item2));
                 }
+
+                Progress = 100.0 * ++exported / plist.Length;
             }
         }
 

@@ -29,7 +29,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.Onyx
             }
 
             // Result flags (chunk[6]) may contain one of the following values:
-            // B - early/before meal, A - late/after meal, F - special flag (aqua break)
+            // B - early/before meal, A - late/after meal, F - fasting
             // After liquid control test flag chunk[6] will contain value - C (control)
             // Those values need to be skipped
 
