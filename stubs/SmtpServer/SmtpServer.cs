@@ -1,5 +1,5 @@
 /*
- * Stand-in for an SMTP server, for runs that send mail on this machine: it listens on a loopback port,
+ * Stand-in for an SMTP server, for runs that send mail on this machine: it listens on the loopback port it is given,
  * takes the messages of plain SMTP (no TLS, no authentication) and writes each one it receives, as sent,
  * to a file of its own (message-N.eml) in the folder it is given.
  */
@@ -18,18 +18,13 @@ namespace SmtpServer
         private readonly string _folder;
         private int _count;
 
-        public SmtpStandIn(string folder)
+        public SmtpStandIn(string folder, int port)
         {
             _folder = folder;
             Directory.CreateDirectory(folder);
-            _listener = new TcpListener(IPAddress.Loopback, 0);
+            _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
-        }
-
-        public int Port
-        {
-            get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
         }
 
         private void Serve()

@@ -48,6 +48,7 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
 
         public static T Get<T>()
         {
+            IocInitializer.Initialize();
             return ObjectFactory.GetInstance<T>();
         }
     }
