@@ -14,7 +14,8 @@ using Xunit;
 namespace Almevo.DiabetesCare.Tests.DataLayer
 {
     /// <summary>
-    /// NHibernateHelper and ObjectFactory are static: tests that use a database run one at a time
+    /// NHibernateHelper, ObjectFactory and GlobalizationService are static: tests that use a database
+    /// or change the culture run one at a time
     /// </summary>
     [CollectionDefinition("Database")]
     public class DatabaseCollection

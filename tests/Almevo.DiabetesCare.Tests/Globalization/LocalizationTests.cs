@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.Globalization
 {
-    [Collection("Globalization")]
+    [Collection("Database")]
     public class LocalizationTests
     {
         private const string SampleReport = "Almevo.DiabetesCare.Tests.Data.SampleReport.rdlc";

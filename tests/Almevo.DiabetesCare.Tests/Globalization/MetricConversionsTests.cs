@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.Globalization
 {
-    [Collection("Globalization")]
+    [Collection("Database")]
     public class MetricConversionsTests
     {
         [Fact]

@@ -86,13 +86,13 @@ namespace Almevo.DiabetesCare.Reports.DomainModel.Assemblers
                 var intIterator = 1;
                 foreach (var intervalSet in daySegmentedResults)
                 {
-                    var intervalEntry = string.Join(", ", intervalSet.Value.Select(s => MetricConversionsService.ConvertForReadOnly(s.Value, MetricsEnum.MilligramsPerDeciliter).ToString()).ToArray());
+                    var intervalEntry = string.Join(", ", intervalSet.Value.Select(s => MetricConversionsService.ConvertForReadOnly(s.Value, MetricsEnum.BloodGlucose).ToString()).ToArray());
                     allMeasurements.AddRange(intervalSet.Value.Select(s => s.Value));
                     dayMeasurementItem.SetMeasurement(intIterator, intervalEntry);
                     intIterator++;
                     foreach (var singleMeasurement in intervalSet.Value)
                     {
-                        var measurementValue = MetricConversionsService.ConvertForReadOnly(singleMeasurement.Value, MetricsEnum.MilligramsPerDeciliter);
+                        var measurementValue = MetricConversionsService.ConvertForReadOnly(singleMeasurement.Value, MetricsEnum.BloodGlucose);
                         BuildDeviceSummary(visitsList, devicesDetails, singleMeasurement);
                         reportDto.DayChartItems.Add(new DayChartItem
                                            {
@@ -129,17 +129,17 @@ namespace Almevo.DiabetesCare.Reports.DomainModel.Assemblers
             reportDto.DayChartItems = reportDto.DayChartItems.OrderBy(v => v.Time).ToList();
             reportDto.PatientAddress = GenerateAddress(patient);
 
-            var recordsCount = allReadings.Count(sr => !sr.Flags.HasFlag(SingleReadingFlags.IsOutsideDurationRecord));
+            var recordsCount = allReadings.Count(sr => !sr.Flags.HasFlag(SingleReadingFlags.Fasting));
 
-            int highPercentageShare = (int)Math.Round(100 * allReadings.Count(r => !EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.IsOutsideDurationRecord) && !EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.IsOmittedMealTimeRecord) && r.Value > norms.High) / (double)recordsCount);
-            int lowPercentageShare = (int)Math.Round(100 * allReadings.Count(r => !EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.IsOutsideDurationRecord) && !EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.IsOmittedMealTimeRecord) && r.Value < norms.Low) / (double)recordsCount);
-            int highPreMealShare = (int)Math.Round(100 * allReadings.Count(r => (EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.IsOutsideDurationRecord) || EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.IsOmittedMealTimeRecord)) && r.Value > norms.PreMealHigh) / (double)recordsCount);
-            int lowPreMealShare = (int)Math.Round(100 * allReadings.Count(r => (EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.IsOutsideDurationRecord) || EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.IsOmittedMealTimeRecord)) && r.Value < norms.PreMealLow) / (double)recordsCount);
+            int highPercentageShare = (int)Math.Round(100 * allReadings.Count(r => !EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.Fasting) && !EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.PreMeal) && r.Value > norms.High) / (double)recordsCount);
+            int lowPercentageShare = (int)Math.Round(100 * allReadings.Count(r => !EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.Fasting) && !EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.PreMeal) && r.Value < norms.Low) / (double)recordsCount);
+            int highPreMealShare = (int)Math.Round(100 * allReadings.Count(r => (EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.Fasting) || EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.PreMeal)) && r.Value > norms.PreMealHigh) / (double)recordsCount);
+            int lowPreMealShare = (int)Math.Round(100 * allReadings.Count(r => (EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.Fasting) || EnumExtensions.HasFlag(r.Flags, SingleReadingFlags.PreMeal)) && r.Value < norms.PreMealLow) / (double)recordsCount);
 
-            reportDto.NormLow = string.Format("< {0}", MetricConversionsService.ConvertForReadOnly(norms.Low, MetricsEnum.MilligramsPerDeciliter));
-            reportDto.NormHigh = string.Format("> {0}", MetricConversionsService.ConvertForReadOnly(norms.High, MetricsEnum.MilligramsPerDeciliter));
-            reportDto.NormPreMealLow = string.Format("< {0}", MetricConversionsService.ConvertForReadOnly(norms.PreMealLow, MetricsEnum.MilligramsPerDeciliter));
-            reportDto.NormPreMealHigh = string.Format("> {0}", MetricConversionsService.ConvertForReadOnly(norms.PreMealHigh, MetricsEnum.MilligramsPerDeciliter));
+            reportDto.NormLow = string.Format("< {0}", MetricConversionsService.ConvertForReadOnly(norms.Low, MetricsEnum.BloodGlucose));
+            reportDto.NormHigh = string.Format("> {0}", MetricConversionsService.ConvertForReadOnly(norms.High, MetricsEnum.BloodGlucose));
+            reportDto.NormPreMealLow = string.Format("< {0}", MetricConversionsService.ConvertForReadOnly(norms.PreMealLow, MetricsEnum.BloodGlucose));
+            reportDto.NormPreMealHigh = string.Format("> {0}", MetricConversionsService.ConvertForReadOnly(norms.PreMealHigh, MetricsEnum.BloodGlucose));
 
             var measurementPercentageShares = new List<MeasurementPercentageShare>
                                                   {
@@ -162,9 +162,9 @@ namespace Almevo.DiabetesCare.Reports.DomainModel.Assemblers
 
             reportDto.Birthdate = patient.BirthDate.ToShortDateString();
             reportDto.MeasurementsCount = allMeasurements.Count;
-            reportDto.MeasurementsAvg = Math.Round(MetricConversionsService.ConvertForReadOnly(allMeasurements.Average(), MetricsEnum.MilligramsPerDeciliter), 1);
-            reportDto.MeasurementsMax = MetricConversionsService.ConvertForReadOnly(allMeasurements.Max(), MetricsEnum.MilligramsPerDeciliter);
-            reportDto.MeasurementsMin = MetricConversionsService.ConvertForReadOnly(allMeasurements.Min(), MetricsEnum.MilligramsPerDeciliter);
+            reportDto.MeasurementsAvg = Math.Round(MetricConversionsService.ConvertForReadOnly(allMeasurements.Average(), MetricsEnum.BloodGlucose), 1);
+            reportDto.MeasurementsMax = MetricConversionsService.ConvertForReadOnly(allMeasurements.Max(), MetricsEnum.BloodGlucose);
+            reportDto.MeasurementsMin = MetricConversionsService.ConvertForReadOnly(allMeasurements.Min(), MetricsEnum.BloodGlucose);
             reportDto.PatientFullName = patient.FirstName + " " + patient.LastName;
             reportDto.MeasurementsPercentageShare = measurementPercentageShares;
             reportDto.MeasurementDataItems = measurementDataItems;

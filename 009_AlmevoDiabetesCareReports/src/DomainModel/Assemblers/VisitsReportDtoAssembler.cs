@@ -7,7 +7,6 @@ using Almevo.DiabetesCare.Commons.Collections;
 using Almevo.DiabetesCare.DomainModel.Intervals.PresentationModels;
 using Almevo.DiabetesCare.DomainModel.Patients.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
-using Almevo.DiabetesCare.DomainModel.Readings.ValueObjects;
 using Almevo.DiabetesCare.Globalization;
 using Almevo.DiabetesCare.Globalization.MetricsLocalization;
 using Almevo.DiabetesCare.Globalization.MetricsLocalization.Conversions;
@@ -154,22 +153,22 @@ namespace Almevo.DiabetesCare.Reports.DomainModel.Assemblers
 
         private static string GenerateResultsText(PatientComment visit)
         {
-            string result = !string.IsNullOrEmpty(visit.BloodPressure1) ? LocalizedTechnicalTextsService.Loc("VisitBloodSystolicPressure") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.BloodPressure1, Metrics.BloodPressure) + " " + GetUnitName(Metrics.BloodPressure) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.BloodPressure2) ? LocalizedTechnicalTextsService.Loc("VisitBloodDiastolicPressure") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.BloodPressure2, Metrics.BloodPressure) + " " + GetUnitName(Metrics.BloodPressure) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            string result = !string.IsNullOrEmpty(visit.BloodPressure1) ? LocalizedTechnicalTextsService.Loc("VisitBloodSystolicPressure") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.BloodPressure1, Metrics.Pressure) + " " + GetUnitName(Metrics.Pressure) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.BloodPressure2) ? LocalizedTechnicalTextsService.Loc("VisitBloodDiastolicPressure") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.BloodPressure2, Metrics.Pressure) + " " + GetUnitName(Metrics.Pressure) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
             result += !string.IsNullOrEmpty(visit.BodyWeight) ? LocalizedTechnicalTextsService.Loc("VisitBodyWeight") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.BodyWeight, Metrics.Weight) + " " + GetUnitName(Metrics.Weight) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.GlikemiaPrzygodna) ? LocalizedTechnicalTextsService.Loc("VisitGlycemiaPrzygodna") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.GlikemiaPrzygodna, Metrics.Glucose) + " " + GetUnitName(Metrics.Glucose) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.GlikemiaPrzygodna) ? LocalizedTechnicalTextsService.Loc("VisitGlycemiaPrzygodna") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.GlikemiaPrzygodna, Metrics.BloodGlucose) + " " + GetUnitName(Metrics.BloodGlucose) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
             result += !string.IsNullOrEmpty(visit.HbA1C) ? LocalizedTechnicalTextsService.Loc("VisitHbA1c") + " <b>" + visit.HbA1C + " %</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.Kreatynina) ? LocalizedTechnicalTextsService.Loc("VisitCreatinine") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Kreatynina, Metrics.Creatinin) + " " + GetUnitName(Metrics.Creatinin) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.GFR) ? LocalizedTechnicalTextsService.Loc("VisitGFR") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.GFR, Metrics.Insulin) + " " + GetUnitName(Metrics.Insulin) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.MDRD) ? LocalizedTechnicalTextsService.Loc("VisitMDRD") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.MDRD, Metrics.Insulin) + " " + GetUnitName(Metrics.Insulin) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.Cholesterol) ? LocalizedTechnicalTextsService.Loc("VisitCholesterol") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Cholesterol, Metrics.OtherMeasurement1) + " mg/dl</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.HDL) ? LocalizedTechnicalTextsService.Loc("VisitHDL") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.HDL, Metrics.OtherMeasurement1) + " " + GetUnitName(Metrics.OtherMeasurement1) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.LDL) ? LocalizedTechnicalTextsService.Loc("VisitLDL") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.LDL, Metrics.OtherMeasurement1) + " " + GetUnitName(Metrics.OtherMeasurement1) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.Triglicerydy) ? LocalizedTechnicalTextsService.Loc("VisitTriglycerides") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Triglicerydy, Metrics.OtherMeasurement2) + " " + GetUnitName(Metrics.OtherMeasurement2) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.Sod) ? LocalizedTechnicalTextsService.Loc("VisitSodium") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Sod, Metrics.OtherMeasurement3) + " " + GetUnitName(Metrics.OtherMeasurement3) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.Potas) ? LocalizedTechnicalTextsService.Loc("VisitPotassium") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Potas, Metrics.OtherMeasurement4) + " " + GetUnitName(Metrics.OtherMeasurement4) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.Wapn) ? LocalizedTechnicalTextsService.Loc("VisitCalcium") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Wapn, Metrics.OtherMeasurement5) + " " + GetUnitName(Metrics.OtherMeasurement5) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
-            result += !string.IsNullOrEmpty(visit.Fosorany) ? LocalizedTechnicalTextsService.Loc("VisitPhosphorus") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Fosorany, Metrics.OtherMeasurement6) + " " + GetUnitName(Metrics.OtherMeasurement6) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.Kreatynina) ? LocalizedTechnicalTextsService.Loc("VisitCreatinine") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Kreatynina, Metrics.Creatinine) + " " + GetUnitName(Metrics.Creatinine) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.GFR) ? LocalizedTechnicalTextsService.Loc("VisitGFR") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.GFR, Metrics.CockcroftGaultFiltration) + " " + GetUnitName(Metrics.CockcroftGaultFiltration) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.MDRD) ? LocalizedTechnicalTextsService.Loc("VisitMDRD") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.MDRD, Metrics.Filtration) + " " + GetUnitName(Metrics.Filtration) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.Cholesterol) ? LocalizedTechnicalTextsService.Loc("VisitCholesterol") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Cholesterol, Metrics.Cholesterol) + " mg/dl</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.HDL) ? LocalizedTechnicalTextsService.Loc("VisitHDL") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.HDL, Metrics.Cholesterol) + " " + GetUnitName(Metrics.Cholesterol) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.LDL) ? LocalizedTechnicalTextsService.Loc("VisitLDL") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.LDL, Metrics.Cholesterol) + " " + GetUnitName(Metrics.Cholesterol) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.Triglicerydy) ? LocalizedTechnicalTextsService.Loc("VisitTriglycerides") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Triglicerydy, Metrics.Triglycerides) + " " + GetUnitName(Metrics.Triglycerides) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.Sod) ? LocalizedTechnicalTextsService.Loc("VisitSodium") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Sod, Metrics.Sodium) + " " + GetUnitName(Metrics.Sodium) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.Potas) ? LocalizedTechnicalTextsService.Loc("VisitPotassium") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Potas, Metrics.Potassium) + " " + GetUnitName(Metrics.Potassium) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.Wapn) ? LocalizedTechnicalTextsService.Loc("VisitCalcium") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Wapn, Metrics.Calcium) + " " + GetUnitName(Metrics.Calcium) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
+            result += !string.IsNullOrEmpty(visit.Fosorany) ? LocalizedTechnicalTextsService.Loc("VisitPhosphorus") + " <b>" + MetricConversionsService.ConvertForReadOnly(visit.Fosorany, Metrics.Phosphorus) + " " + GetUnitName(Metrics.Phosphorus) + "</b>&nbsp;&nbsp;&nbsp;&nbsp;" : "";
 
             return result;
         }
@@ -183,7 +182,7 @@ namespace Almevo.DiabetesCare.Reports.DomainModel.Assemblers
                 var sdr = new SingleDayReadings(day.Day);
                 foreach (var reading in day.Where(r => r.Comment.Id == visitId).ToList())
                 {
-                    sdr.Add(new SingleReading(reading.Timestamp, MetricConversionsService.ConvertForReadOnly(reading.Value, Metrics.Glucose), reading.Flags, reading.DeviceSN, reading.DeviceRevision));
+                    sdr.Add(new SingleReading(reading.Timestamp, MetricConversionsService.ConvertForReadOnly(reading.Value, Metrics.BloodGlucose), reading.Flags, reading.DeviceSN, reading.DeviceRevision));
                 }
                 var decorated = decorator.ForDay(sdr);
                 var item = new MeasurementDataItem { Date = day.Day.ToString("dd MMMM yyyy") };
