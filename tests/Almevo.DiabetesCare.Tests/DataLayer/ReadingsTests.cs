@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Almevo.DiabetesCare.Commons;
 using Almevo.DiabetesCare.Commons.Collections;
+using Almevo.DiabetesCare.DomainModel.Infrastructure;
 using Almevo.DiabetesCare.DomainModel.Patients.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Enums;
+using NHibernate;
 using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.DataLayer
@@ -52,6 +54,18 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
             // every device, post-meal unticked: the other four flags are shown
             Assert.Equal(new[] { 90m, 100m, 120m, 140m },
                 Values(readings.Load(patientId, Day, Day.AddDays(5), false, true, true, true, true, true, true, true, true)));
+        }
+
+        [Fact]
+        public void FlagsAreStoredAsTheirNames()
+        {
+            var type = new DescribedEnumType<SingleReadingFlags>();
+
+            Assert.Equal("PreMeal, Fasting", type.GetValue(SingleReadingFlags.PreMeal | SingleReadingFlags.Fasting));
+            Assert.Equal(SingleReadingFlags.PreMeal | SingleReadingFlags.Fasting, type.GetInstance("PreMeal, Fasting"));
+            Assert.Equal(SingleReadingFlags.None, type.GetInstance("None"));
+            Assert.Throws<HibernateException>(() => type.GetInstance("Breakfast"));
+            Assert.Throws<HibernateException>(() => type.GetInstance("64"));
         }
 
         [Fact]
