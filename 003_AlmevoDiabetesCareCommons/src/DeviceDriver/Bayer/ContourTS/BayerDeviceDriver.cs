@@ -282,6 +282,11 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
             return this.readings;
         }
 
+        public bool ClearDeviceMemory()
+        {
+            throw new NotImplementedException();
+        }
+
         /// <summary>
         /// Establishes connection with ContourTS Next Link glucometer. Current date and time, and number
         /// readings in the memory of a glucometer are also read.
@@ -289,11 +294,6 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         /// <param name="autoconnect">if set to <c>true</c> [autoconnect].</param>
         /// <param name="portName">Name of the port.</param>
         /// <returns>True if operation is successful, otherwise false</returns>
-        public bool ClearDeviceMemory()
-        {
-            throw new NotImplementedException();
-        }
-
         public bool ConnectContour(bool autoconnect, string portName)
         {
             this._cancel = new AutoResetEvent(false);
