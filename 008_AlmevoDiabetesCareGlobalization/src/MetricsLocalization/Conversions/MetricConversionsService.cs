@@ -48,9 +48,7 @@ namespace Almevo.DiabetesCare.Globalization.MetricsLocalization.Conversions
         /// </summary>
         public static decimal ConvertForDisplay(decimal internalValue, Metrics metric)
         {
-            Units unit = GlobalizationService.MetricsConfig.GetCurrentUnit(metric);
-            if (unit == InternalUnitOf(metric)) return internalValue;
-            return Math.Round(FromInternal(internalValue, metric, unit), 2);
+            return InCurrentUnit(internalValue, metric, 2);
         }
 
         /// <summary>
@@ -68,9 +66,7 @@ namespace Almevo.DiabetesCare.Globalization.MetricsLocalization.Conversions
         /// </summary>
         public static decimal ConvertForReadOnly(decimal internalValue, Metrics metric)
         {
-            Units unit = GlobalizationService.MetricsConfig.GetCurrentUnit(metric);
-            if (unit == InternalUnitOf(metric)) return internalValue;
-            return Math.Round(FromInternal(internalValue, metric, unit), 1);
+            return InCurrentUnit(internalValue, metric, 1);
         }
 
         /// <summary>
@@ -82,6 +78,17 @@ namespace Almevo.DiabetesCare.Globalization.MetricsLocalization.Conversions
             decimal value;
             if (!decimal.TryParse(storedValue, NumberStyles.Number, CultureInfo.InvariantCulture, out value)) return storedValue;
             return ConvertForReadOnly(value, metric).ToString(CultureInfo.CurrentCulture);
+        }
+
+        /// <summary>
+        /// Internal value in the metric's current unit, rounded to the given decimals; a value in the
+        /// internal unit is kept as it is
+        /// </summary>
+        private static decimal InCurrentUnit(decimal internalValue, Metrics metric, int decimals)
+        {
+            Units unit = GlobalizationService.MetricsConfig.GetCurrentUnit(metric);
+            if (unit == InternalUnitOf(metric)) return internalValue;
+            return Math.Round(FromInternal(internalValue, metric, unit), decimals);
         }
 
         private static Units InternalUnitOf(Metrics metric)
