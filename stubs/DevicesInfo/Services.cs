@@ -59,6 +59,11 @@ namespace Almevo.DiabetesCare.DevicesInfo.Services
             return File.ReadAllLines(Environment.GetEnvironmentVariable(Setting)).Where(line => line.Length > 0).ToArray();
         }
 
+        internal static bool IsConfigured(ulong bluetoothAddress)
+        {
+            return BluetoothAllowed() && Device().BluetoothAddress == bluetoothAddress;
+        }
+
         internal static BluetoothDevice Device()
         {
             var serial = Records()[0].Split('|')[4].Split('^')[2];
@@ -92,7 +97,7 @@ namespace Almevo.DiabetesCare.DevicesInfo.Services
 
         public bool PairDeviceByBluetoothAddress(ulong bluetoothAddress)
         {
-            if (!ContourWirelessDriverLoader.BluetoothAllowed() || ContourWirelessDriverLoader.Device().BluetoothAddress != bluetoothAddress) return false;
+            if (!ContourWirelessDriverLoader.IsConfigured(bluetoothAddress)) return false;
             _paired.Add(bluetoothAddress);
             return true;
         }
@@ -106,7 +111,7 @@ namespace Almevo.DiabetesCare.DevicesInfo.Services
 
         public void DownloadData(ulong bluetoothAddress)
         {
-            if (!ContourWirelessDriverLoader.BluetoothAllowed() || ContourWirelessDriverLoader.Device().BluetoothAddress != bluetoothAddress)
+            if (!ContourWirelessDriverLoader.IsConfigured(bluetoothAddress))
             {
                 if (OnDownloadFailed != null) OnDownloadFailed(this, EventArgs.Empty);
                 return;
