@@ -11,15 +11,6 @@ using LegacyContourDriver = Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.Conto
 
 namespace Almevo.DiabetesCare.Tests.Commons
 {
-    /// <summary>
-    /// The meter stand-in serves the file that a process-wide setting names: these tests run one at a time
-    /// </summary>
-    [CollectionDefinition("Meter")]
-    public class MeterCollection
-    {
-    }
-
-    [Collection("Meter")]
     public class MeterTests
     {
         private const string Results =

@@ -18,7 +18,6 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.Commons
 {
-    [Collection("Database")]
     public class ExportAndLocksTests
     {
         [Fact]

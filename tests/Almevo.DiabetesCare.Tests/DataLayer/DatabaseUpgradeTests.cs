@@ -9,7 +9,6 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.DataLayer
 {
-    [Collection("Database")]
     public class DatabaseUpgradeTests
     {
         [Fact]

@@ -12,7 +12,6 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.DataLayer
 {
-    [Collection("Database")]
     public class NormsSettingsAndLocksTests
     {
         [Fact]

@@ -10,7 +10,6 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.DataLayer
 {
-    [Collection("Database")]
     public class PatientsAndVisitsTests
     {
         private static Patient NewPatient(string firstName, string lastName)

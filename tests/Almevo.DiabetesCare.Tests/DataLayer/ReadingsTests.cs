@@ -12,7 +12,6 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.DataLayer
 {
-    [Collection("Database")]
     public class ReadingsTests
     {
         private static readonly DateTime Day = new DateTime(2021, 6, 1);

@@ -14,15 +14,6 @@ using Xunit;
 namespace Almevo.DiabetesCare.Tests.DataLayer
 {
     /// <summary>
-    /// NHibernateHelper, ObjectFactory and GlobalizationService are static: tests that use a database
-    /// or change the culture run one at a time
-    /// </summary>
-    [CollectionDefinition("Database")]
-    public class DatabaseCollection
-    {
-    }
-
-    /// <summary>
     /// Points the program at a new database file of its own and upgrades it as the start does
     /// </summary>
     public static class TestDatabase

@@ -6,7 +6,6 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.Globalization
 {
-    [Collection("Database")]
     public class LocalizationTests
     {
         private const string SampleReport = "Almevo.DiabetesCare.Tests.Data.SampleReport.rdlc";

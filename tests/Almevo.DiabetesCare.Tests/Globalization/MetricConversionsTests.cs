@@ -5,7 +5,6 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.Globalization
 {
-    [Collection("Database")]
     public class MetricConversionsTests
     {
         [Fact]

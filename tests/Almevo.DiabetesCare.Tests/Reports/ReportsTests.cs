@@ -18,7 +18,6 @@ using Xunit;
 
 namespace Almevo.DiabetesCare.Tests.Reports
 {
-    [Collection("Database")]
     public class ReportsTests
     {
         private static readonly DateTime First = new DateTime(2022, 2, 7);
