@@ -80,6 +80,22 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
         }
 
         [Fact]
+        public void AReadingWithTwoMarkersIsFoundByEitherMarker()
+        {
+            TestDatabase.Create();
+            var patientId = TestDatabase.Get<IPatientRepository>().Store(new Patient { FirstName = "Ewa", LastName = "Lis" });
+            var readings = TestDatabase.Get<IReadingsRepository>();
+            readings.AppendReadings(patientId, new ReadingsCollection { new SingleReading(Day.AddHours(7), 95m, SingleReadingFlags.PreMeal | SingleReadingFlags.Fasting, "7803-0000002", null) });
+
+            // fasting alone, then before meal alone
+            Assert.Equal(new[] { 95m }, Values(readings.Load(patientId, Day, Day, false, false, false, false, true, true, true, true, true)));
+            Assert.Equal(new[] { 95m }, Values(readings.Load(patientId, Day, Day, false, true, false, false, false, true, true, true, true)));
+            var availability = readings.GetFlagsAvailability(patientId);
+            Assert.True(availability.HasFasting);
+            Assert.True(availability.HasBeforeMeal);
+        }
+
+        [Fact]
         public void FlagsAvailabilityDatesAndDailySummary()
         {
             IReadingsRepository readings;

@@ -77,7 +77,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                 }
 
                 if (flags.Count != Enum.GetValues(typeof(SingleReadingFlags)).Length)
-                    criteria.Add(Restrictions.InG("Flags", flags));
+                    criteria.Add(AnyOfFlags(flags));
 
                 criteria.Add(
                     Restrictions.Between("Timestamp", @from.Date, to.Date.AddDays(1).AddSeconds(-1))
@@ -126,7 +126,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
 
                 List<object> flags = GetFlags(afterMeal, beforeMeal, logbook, noMark, fasting);
 
-                criteria.Add(Restrictions.InG("Flags", flags));
+                criteria.Add(AnyOfFlags(flags));
 
                 if (visitsIds != null)
                 {
@@ -205,7 +205,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                 }
 
                 if (flags.Count != Enum.GetValues(typeof(SingleReadingFlags)).Length)
-                    criteria.Add(Restrictions.InG("Flags", flags));
+                    criteria.Add(AnyOfFlags(flags));
 
                 criteria.Add(
                     Restrictions.Between("Timestamp", @from.Date, to.Date.AddDays(1).AddSeconds(-1))
@@ -272,11 +272,11 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                                    .SetProjection(Projections.Distinct(Projections.Property("Flags"))).List<SingleReadingFlags>()
                                    select distinctFlag).ToList();
 
-                availaibality.HasAfterMeal = readingFlags.Contains(SingleReadingFlags.PostMeal);
-                availaibality.HasLogbook = readingFlags.Contains(SingleReadingFlags.Logbook);
-                availaibality.HasBeforeMeal = readingFlags.Contains(SingleReadingFlags.PreMeal);
+                availaibality.HasAfterMeal = readingFlags.Any(f => f.HasFlag(SingleReadingFlags.PostMeal));
+                availaibality.HasLogbook = readingFlags.Any(f => f.HasFlag(SingleReadingFlags.Logbook));
+                availaibality.HasBeforeMeal = readingFlags.Any(f => f.HasFlag(SingleReadingFlags.PreMeal));
                 availaibality.HasNoMark = readingFlags.Contains(SingleReadingFlags.None);
-                availaibality.HasFasting = readingFlags.Contains(SingleReadingFlags.Fasting);
+                availaibality.HasFasting = readingFlags.Any(f => f.HasFlag(SingleReadingFlags.Fasting));
 
                 availaibality.HasContourLink = snFlags.Any(sn =>
                     sn != null && sn.StartsWith(DeviceTypeHelper.ToSNPrefix(DeviceType.ContourLink)));

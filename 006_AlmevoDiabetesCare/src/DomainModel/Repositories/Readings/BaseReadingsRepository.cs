@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using NHibernate.Criterion;
 using Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure;
 using Almevo.DiabetesCare.DomainModel.Readings.Enums;
 
@@ -28,6 +29,17 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
                 flags.Add(SingleReadingFlags.Fasting);
 
             return flags;
+        }
+
+        /// <summary>
+        /// Readings that hold any of the flags: a reading's Flags is stored as its names joined by ", "
+        /// </summary>
+        protected ICriterion AnyOfFlags(List<object> flags)
+        {
+            var disjunction = Restrictions.Disjunction();
+            foreach (var flag in flags)
+                disjunction.Add(new LikeExpression("Flags", flag.ToString(), MatchMode.Anywhere));
+            return disjunction;
         }
     }
 }
