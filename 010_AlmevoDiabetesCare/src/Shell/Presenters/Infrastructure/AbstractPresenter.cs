@@ -10,7 +10,6 @@ using System.Timers;
 using Almevo.DiabetesCare.Globalization;
 using Almevo.DiabetesCare.Shell.Views;
 using log4net;
-using Almevo.DiabetesCare.DomainModel.Commons.Extensions.System;
 
 namespace Almevo.DiabetesCare.Shell.Presenters.Infrastructure
 {

@@ -130,13 +130,15 @@ namespace Almevo.DiabetesCare.Shell.Views.Validations
 
             switch (peselHelper.GetValidationErrorCode())
             {
-                case ValidationErrorCode.OnlyNumbersRequired:
+                case ValidationErrorCode.HASINVALIDCHAR:
                     return new ValidationResult(false, this.Loc("TxtValidationOnlyNumbers"));
-                case ValidationErrorCode.PeselLengthIsLessThanEleven:
+                case ValidationErrorCode.TOOSHORT:
                     return new ValidationResult(false, this.Loc("TxtPeselTooShort"));
-                case ValidationErrorCode.ValidationRelatedToPeselNotMet:
+                case ValidationErrorCode.INVALID:
+                case ValidationErrorCode.NOTINRANGE:
                     return new ValidationResult(false, this.Loc("TxtPeselValidationWrong"));
-                case ValidationErrorCode.GeneralFormatWrong:
+                case ValidationErrorCode.INVALIDFORMAT:
+                case ValidationErrorCode.TOOLONG:
                     return new ValidationResult(false, this.Loc("TxtPeselInvalidFormat"));
                 default:
                     throw new NotImplementedException("Enum Type not supported");

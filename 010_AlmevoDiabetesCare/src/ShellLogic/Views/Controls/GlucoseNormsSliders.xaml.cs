@@ -11,87 +11,10 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Controls
     using System.Windows.Controls;
     using System.Windows.Shapes;
     
-    public class GlucoseNormsSliders : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public partial class GlucoseNormsSliders : System.Windows.Controls.UserControl {
         
         private const double SliderMaxValue = 600d;
         
-        #line 16 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.Grid MainGrid;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 18 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.Grid LevelGrid;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 23 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.RowDefinition HighRow;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 24 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.RowDefinition LowRow;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 29 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.Grid HighGrid;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 30 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal Almevo.DiabetesCare.Globalization.MetricsLocalization.Controls.UnitTextBox HighLabel;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 32 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.GridSplitter splitter1;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 43 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.Grid OptimalGrid;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 51 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.GridSplitter splitter2;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 53 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal System.Windows.Controls.Grid LowGrid;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 54 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-        internal Almevo.DiabetesCare.Globalization.MetricsLocalization.Controls.UnitTextBox LowLabel;
-        
-        #line default
-        #line hidden
-        
-        private bool _contentLoaded;
 
         public string HighValuePath {
             get
@@ -146,8 +69,8 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Controls
             var lowValue = lowNormalized*SliderMaxValue;
             var highValue = SliderMaxValue - highNormalized*SliderMaxValue;
 
-            this.LowLabel.Text = MetricConversionsService.ConvertForDisplay((decimal) Math.Round(lowValue), Metrics.Glycemia).ToString();
-            this.HighLabel.Text = MetricConversionsService.ConvertForDisplay((decimal) Math.Round(highValue), Metrics.Glycemia).ToString();
+            this.LowLabel.Text = MetricConversionsService.ConvertForDisplay((decimal) Math.Round(lowValue), Metrics.BloodGlucose).ToString();
+            this.HighLabel.Text = MetricConversionsService.ConvertForDisplay((decimal) Math.Round(highValue), Metrics.BloodGlucose).ToString();
         }
 
         private void PatientSettingsView_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -178,11 +101,11 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Controls
 
             var hValue =
                 double.Parse(MetricConversionsService.ConvertForStorage(
-                    decimal.Parse(this.HighLabel.Text.Replace(badDecSep, decSep)), Metrics.Glycemia).ToString());
+                    decimal.Parse(this.HighLabel.Text.Replace(badDecSep, decSep)), Metrics.BloodGlucose).ToString());
 
             var lowValue =
                 double.Parse(MetricConversionsService.ConvertForStorage(
-                    decimal.Parse(this.LowLabel.Text.Replace(badDecSep, decSep)), Metrics.Glycemia).ToString());
+                    decimal.Parse(this.LowLabel.Text.Replace(badDecSep, decSep)), Metrics.BloodGlucose).ToString());
 
             var lowNormalized = lowValue/SliderMaxValue;
             var highNormalized = hValue/SliderMaxValue;
@@ -200,78 +123,6 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Controls
         private void splitter1_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
         {
             this.GetNewValuesFromUserMovement();
-        }
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Almevo.DiabetesCare.ShellLogic;component/views/controls/glucosenormssliders.xa" +
-                    "ml", System.UriKind.Relative);
-            
-            #line 1 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.MainGrid = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 2:
-            this.LevelGrid = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 3:
-            this.HighRow = ((System.Windows.Controls.RowDefinition)(target));
-            return;
-            case 4:
-            this.LowRow = ((System.Windows.Controls.RowDefinition)(target));
-            return;
-            case 5:
-            this.HighGrid = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 6:
-            this.HighLabel = ((Almevo.DiabetesCare.Globalization.MetricsLocalization.Controls.UnitTextBox)(target));
-            return;
-            case 7:
-            this.splitter1 = ((System.Windows.Controls.GridSplitter)(target));
-            
-            #line 32 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-            this.splitter1.KeyUp += new System.Windows.Input.KeyEventHandler(this.splitter1_KeyUp);
-            
-            #line default
-            #line hidden
-            return;
-            case 8:
-            this.OptimalGrid = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 9:
-            this.splitter2 = ((System.Windows.Controls.GridSplitter)(target));
-            
-            #line 51 "..\..\..\..\..\Views\Controls\GlucoseNormsSliders.xaml"
-            this.splitter2.KeyUp += new System.Windows.Input.KeyEventHandler(this.splitter1_KeyUp);
-            
-            #line default
-            #line hidden
-            return;
-            case 10:
-            this.LowGrid = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 11:
-            this.LowLabel = ((Almevo.DiabetesCare.Globalization.MetricsLocalization.Controls.UnitTextBox)(target));
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

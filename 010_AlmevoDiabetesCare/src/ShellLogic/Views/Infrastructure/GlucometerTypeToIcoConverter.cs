@@ -53,19 +53,19 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Infrastructure
         {
             switch (deviceType)
             {
-                case DeviceType.Link:
+                case DeviceType.ContourLink:
                     return string.Format("pack://application:,,,/Media/ToolTipLink{0}.png", deviceRevision);
 
-                case DeviceType.Plus:
+                case DeviceType.ContourPlus:
                     return string.Format("pack://application:,,,/Media/TootTipPlus{0}.png", deviceRevision);
                     
-                case DeviceType.TS:
+                case DeviceType.ContourTS:
                     return string.Format("pack://application:,,,/Media/ToolTipTS{0}.png", deviceRevision);
                     
-                case DeviceType.OnyxII:
+                case DeviceType.Onyx:
                     return string.Format("pack://application:,,,/Media/ToolTipOnyx{0}.png", deviceRevision);
                     
-                case DeviceType.Express:
+                case DeviceType.OnyxH:
                     return string.Format("pack://application:,,,/Media/ToolTipOnyx{0}.png", deviceRevision);
 
                 default :

@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Threading;
 using Almevo.DiabetesCare.DomainModel.Repositories;
-using Almevo.DiabetesCare.Shell.Helpers;
 using System.Windows.Threading;
-using Almevo.DiabetesCare.Commons.Core;
 
 namespace Almevo.DiabetesCare.Shell.Views.Wizards.DeviceConnection
 {

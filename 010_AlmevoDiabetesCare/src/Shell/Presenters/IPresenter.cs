@@ -1,0 +1,9 @@
+namespace Almevo.DiabetesCare.Shell.Presenters
+{
+    public interface IPresenter
+    {
+        IView View { get; }
+
+        void Refresh();
+    }
+}

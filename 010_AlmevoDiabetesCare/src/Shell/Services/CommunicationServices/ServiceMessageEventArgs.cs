@@ -1,0 +1,9 @@
+using System;
+
+namespace Almevo.DiabetesCare.Shell.Services.CommunicationServices
+{
+    public class ServiceMessageEventArgs : EventArgs
+    {
+        public object Message { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Almevo.DiabetesCare.ShellLogic.Presenters.Infrastructure
+{
+    public interface IPatientChartsPresenter
+    {
+    }
+}
