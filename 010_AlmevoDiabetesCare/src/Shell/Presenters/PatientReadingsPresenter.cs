@@ -43,6 +43,11 @@ namespace Almevo.DiabetesCare.Shell.Presenters
             SetView(new PatientReadingsView(), null);
         }
 
+        public Guid PatientId
+        {
+            get { return _patientId; }
+        }
+
         public ReadingsIntervalsDecorator Intervals { get; private set; }
 
         public ReadingsCollection RawReadings { get; private set; }
@@ -122,6 +127,16 @@ namespace Almevo.DiabetesCare.Shell.Presenters
             }
         }
 
+        public DateTime? ShownFrom
+        {
+            get { return _fromDate ?? MinDate; }
+        }
+
+        public DateTime? ShownTo
+        {
+            get { return _toDate ?? MaxDate; }
+        }
+
         public bool AfterMealVisible { set { _afterMealVisible = value; Reload(); } }
         public bool BeforeMealVisible { set { _beforeMealVisible = value; Reload(); } }
         public bool NoMarkVisible { set { _noMarkVisible = value; Reload(); } }
@@ -187,8 +202,8 @@ namespace Almevo.DiabetesCare.Shell.Presenters
 
         private void LoadReadings()
         {
-            var from = _fromDate ?? MinDate ?? DateTime.Now.Date;
-            var to = _toDate ?? MaxDate ?? DateTime.Now.Date;
+            var from = ShownFrom ?? DateTime.Now.Date;
+            var to = ShownTo ?? DateTime.Now.Date;
             RawReadings = _readingsRepository.Load(_patientId, from, to,
                                                    _afterMealVisible, _beforeMealVisible, _logbookVisible, _noMarkVisible, _fastingVisible,
                                                    _contourTSVisible, _contourLinkVisible, _contourPlusVisible, _onyxVisible,

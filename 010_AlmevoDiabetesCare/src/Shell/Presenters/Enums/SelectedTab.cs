@@ -1,10 +1,11 @@
 namespace Almevo.DiabetesCare.Shell.Presenters.Enums
 {
     /// <summary>
-    /// The tabs of the patient's charts
+    /// The tabs of the patient's charts: the readings over the date range, and over the hours of the day
     /// </summary>
     public enum SelectedTab
     {
-        TrendChart
+        TrendChart,
+        DayChart
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using Almevo.DiabetesCare.Commons.Collections;
+
 namespace Almevo.DiabetesCare.ShellLogic.Presenters.Infrastructure
 {
     /// <summary>
@@ -5,5 +8,18 @@ namespace Almevo.DiabetesCare.ShellLogic.Presenters.Infrastructure
     /// </summary>
     public interface IPatientReadingsPresenter
     {
+        Guid PatientId { get; }
+
+        ReadingsCollection RawReadings { get; }
+
+        /// <summary>
+        /// The first day shown: FromDate, or the first reading's day when FromDate is null
+        /// </summary>
+        DateTime? ShownFrom { get; }
+
+        /// <summary>
+        /// The last day shown: ToDate, or the last reading's day when ToDate is null
+        /// </summary>
+        DateTime? ShownTo { get; }
     }
 }
