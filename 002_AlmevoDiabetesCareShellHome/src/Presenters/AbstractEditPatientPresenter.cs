@@ -42,7 +42,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             set 
             { 
                 _maxDate = value; 
-                OnPropertyChanged(e => e.MaxDate);
+                this.OnPropertyChanged(e => e.MaxDate);
             }
         }
 
@@ -60,15 +60,15 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                     if(helper.Sex.HasValue)
                     {
                         Patient.Sex = helper.Sex.Value;
-                        OnPropertyChanged(e => e.Patient);
+                        this.OnPropertyChanged(e => e.Patient);
                     }
                     BirthDateEnabled = false;
                     BirthDateDay = Patient.BirthDate.Day;
                     BirthDateYear = Patient.BirthDate.Year;
                     BirthDateMonth = Patient.BirthDate.Month;
-                    OnPropertyChanged(e => e.BirthDateDay);
-                    OnPropertyChanged(e => e.BirthDateYear);
-                    OnPropertyChanged(e => e.BirthDateMonth);
+                    this.OnPropertyChanged(e => e.BirthDateDay);
+                    this.OnPropertyChanged(e => e.BirthDateYear);
+                    this.OnPropertyChanged(e => e.BirthDateMonth);
         
                 }
                 else
@@ -90,7 +90,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             set
             {
                 _birthDateEnabled = value;
-                OnPropertyChanged(e => e.BirthDateEnabled);
+                this.OnPropertyChanged(e => e.BirthDateEnabled);
             }
         }
 
@@ -101,6 +101,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                 return new DelegateCommand(() =>
                     {
                         var patientsRepository = ObjectFactory.GetInstance<IPatientRepository>();
+                        Patient.BirthDate = new DateTime(BirthDateYear, BirthDateMonth, Math.Min(BirthDateDay, DateTime.DaysInMonth(BirthDateYear, BirthDateMonth)));
                         if (Patient.Id == Guid.Empty)
                             patientsRepository.Store(Patient);
                         else
@@ -161,7 +162,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             {
                 if(Patient == null) return;
                 Patient.Avatar = value;
-                OnPropertyChanged(p=>p.PatientAvatar);
+                this.OnPropertyChanged(p=>p.PatientAvatar);
             }
         }
 
@@ -171,7 +172,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             set
             {
                 Patient.Sex = value;
-                OnPropertyChanged(p => p.PatientSex);
+                this.OnPropertyChanged(p => p.PatientSex);
             }
         }
 

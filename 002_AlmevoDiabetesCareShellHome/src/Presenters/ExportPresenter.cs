@@ -24,7 +24,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
     public class ExportPresenter : AbstractOneStepNavigationPresenter
     {
         private IPatientRepository _patientsRepository;
-        private readonly string BACK_BTN_LABEL = LocalizedTechnicalTextsService.Loc("TxtBackToSettings");
+        private readonly string BACK_BTN_LABEL = LocalizedTechnicalTextsService.Loc("txtBtnBackToUsers");
         private ICollection<Guid> _patientsList = new Collection<Guid>();
 
         public double Progress { get; set; }
@@ -124,11 +124,11 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                                 
                                 var dbExporter = new DatabaseExporter();
                                 IsWorking = true;
-                                OnPropertyChanged(p => p.IsWorking);
+                                this.OnPropertyChanged(p => p.IsWorking);
                                 dbExporter.ProgressChanged += (sender, e) =>
                                 {
                                     Progress = e.Progress;
-                                    OnPropertyChanged(p => p.Progress);
+                                    this.OnPropertyChanged(p => p.Progress);
                                 };
 
                                 ServiceBroker.RunInThread("Exporting", true, () =>
@@ -137,7 +137,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                                     ApplicationContext.UIDispatcher.Invoke(new Action(() =>
                                     {
                                         IsWorking = false;
-                                        OnPropertyChanged(p => p.IsWorking);
+                                        this.OnPropertyChanged(p => p.IsWorking);
                                         if (result)
                                         {
                                             MessageBox.Show(Application.Current.MainWindow,

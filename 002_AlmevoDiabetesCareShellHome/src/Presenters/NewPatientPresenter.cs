@@ -18,7 +18,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                 CreatedAtUtcOffset = GlobalizationService.UtcOffset
             };
             Patient.BirthDate = DateTime.MinValue;
-            Patient.Avatar = Avatar.Avatar15Or16;
+            Patient.Avatar = Avatar.Avatar1;
             Patient.Sex = Sex.Female;
             BirthDateEnabled = true;
 

@@ -8,8 +8,6 @@ using Almevo.DiabetesCare.Commons;
 using Almevo.DiabetesCare.DomainModel.Patients.Entities;
 using Almevo.DiabetesCare.DomainModel.Repositories.Readings;
 using Almevo.DiabetesCare.Globalization;
-using Almevo.DiabetesCare.Reports.CGMReportCreator;
-using Almevo.DiabetesCare.Reports.InsulinReportCreator;
 using Almevo.DiabetesCare.Shell;
 using Almevo.DiabetesCare.Shell.Commands;
 using Almevo.DiabetesCare.Shell.Events;
@@ -22,7 +20,6 @@ using Almevo.DiabetesCare.ShellHome.Views;
 using Almevo.DiabetesCare.ShellHome.Views.Dialogs;
 using System.Collections.Generic;
 using Almevo.DiabetesCare.Shell.Services.ContourMonitorDriver;
-using Almevo.DiabetesCare.ShellHome.Views.UserControls;
 using Almevo.DiabetesCare.ShellHome.Presenters.HelpDefs;
 using Almevo.DiabetesCare.ShellLogic.Presenters.Infrastructure;
 using Almevo.DiabetesCare.ShellLogic.Views.Infrastructure;
@@ -66,7 +63,10 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             Patient = ObjectFactory.GetInstance<IPatientRepository>().Get(patientId);
 
             if (Patient == null)
+            {
                 applicationContext.NavigateHome(false);
+                return;
+            }
 
             ApplicationContext.UIDispatcher.BeginInvoke(new Action(() =>
             {

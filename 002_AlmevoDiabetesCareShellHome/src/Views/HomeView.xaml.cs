@@ -3,7 +3,6 @@
  * the AddUserItem tile.
  */
 using Almevo.DiabetesCare.DomainModel;
-using Almevo.DiabetesCare.Logic;
 using Almevo.DiabetesCare.Shell.Presenters;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

@@ -10,7 +10,7 @@ using Almevo.DiabetesCare.ShellLogic.Presenters.Infrastructure;
 
 namespace Almevo.DiabetesCare.ShellHome.Presenters.Infrastructure
 {
-    class PatientHomeFactory : IPatientHomeFactory
+    public class PatientHomeFactory : IPatientHomeFactory
     {
         /// <summary>
         /// Passes the caller's repository straight through to the presenter.

@@ -11,6 +11,7 @@ namespace Almevo.DiabetesCare.ShellHome.Views.Infrastructure
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            if (value == null) return null;
             var avatarAttribute = GetAttribute<AvatarAttribute>(value as Enum);
             switch ((AvatarSize)parameter)
             {
