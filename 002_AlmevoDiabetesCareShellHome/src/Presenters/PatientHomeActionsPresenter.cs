@@ -6,9 +6,11 @@ using Almevo.DiabetesCare.DomainModel.Patients.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using Almevo.DiabetesCare.DomainModel.Repositories.Readings;
 using Almevo.DiabetesCare.Shell.Commands;
+using Almevo.DiabetesCare.Shell.Events;
 using Almevo.DiabetesCare.Shell.Presenters;
 using Almevo.DiabetesCare.Shell.Presenters.Enums;
 using Almevo.DiabetesCare.Shell.Presenters.Infrastructure;
+using Almevo.DiabetesCare.Shell.Views.Wizards.DeviceConnection;
 using Almevo.DiabetesCare.ShellHome.Views;
 using Almevo.DiabetesCare.ShellLogic.Presenters.Infrastructure;
 
@@ -36,6 +38,21 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             _patient = patient;
             _readings = readings;
             SetView(new PatientHomeActionsView(), null);
+        }
+
+        /// <summary>
+        /// Opens the meter download's wizard and asks for the meter
+        /// </summary>
+        public ICommand DownloadFromMeter
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                    {
+                        ApplicationContext.Open(new DeviceConnectionPresenter(ApplicationContext, _patient.Id));
+                        ApplicationContext.EventAggregator.Publish(new DeviceConnectionRequest());
+                    });
+            }
         }
 
         public ICommand PrintReport

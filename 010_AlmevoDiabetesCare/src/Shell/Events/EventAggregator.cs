@@ -4,7 +4,8 @@ using System.Linq;
 namespace Almevo.DiabetesCare.Shell.Events
 {
     /// <summary>
-    /// Hands each published message to the listeners of its type, on the publishing thread
+    /// Hands each published message to the listeners of its type, on the publishing thread; a listener
+    /// added once gets the messages of every type it listens to
     /// </summary>
     public class EventAggregator
     {
