@@ -20,7 +20,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
     /// The actions beside the patient's readings: downloading a meter and printing the readings shown
     /// with the print template of the global settings
     /// </summary>
-    internal class PatientHomeActionsPresenter : AbstractPresenter
+    internal class PatientHomeActionsPresenter : AbstractPresenter, IEventListener<DeviceDownloadSummary>
     {
         private readonly Patient _patient;
         private readonly PatientReadingsPresenter _readings;
@@ -49,10 +49,23 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             {
                 return new DelegateCommand(() =>
                     {
+                        ApplicationContext.EventAggregator.AddListener(this);
                         ApplicationContext.Open(new DeviceConnectionPresenter(ApplicationContext, _patient.Id));
                         ApplicationContext.EventAggregator.Publish(new DeviceConnectionRequest());
                     });
             }
+        }
+
+        /// <summary>
+        /// The meter is downloaded into the patient's readings
+        /// </summary>
+        public void HandleMessage(DeviceDownloadSummary message)
+        {
+            ApplicationContext.EventAggregator.RemoveListener(this);
+            ApplicationContext.UIDispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (ReadingsUpdated != null) ReadingsUpdated(this, EventArgs.Empty);
+                }));
         }
 
         public ICommand PrintReport
