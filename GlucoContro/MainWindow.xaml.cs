@@ -104,7 +104,7 @@ namespace GlucoContro
             Toolbar.Children.Clear();
             body.Content = presenter.View.Body;
             if (presenter.View.ToolbarElements == null) return;
-            foreach (var element in presenter.View.ToolbarElements.Distinct())
+            foreach (var element in presenter.View.ToolbarElements)
                 Toolbar.Children.Add(element);
         }
 

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Input;
 using Almevo.DiabetesCare.DomainModel.Patients.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
@@ -90,7 +88,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                         CustomReportPresenter.PrintReport(_patient, _readings, GlobalSettingsPresenter.TemplateReports[template], printMode);
                     else
                         ApplicationContext.Open(new PersonalizedCustomReportPresenter(ApplicationContext, _patient, _readings, printMode));
-                }, () => ((IEnumerable<SingleReading>)_readings.RawReadings).Any());
+                }, () => _readings.RawReadings.Count > 0);
         }
     }
 }

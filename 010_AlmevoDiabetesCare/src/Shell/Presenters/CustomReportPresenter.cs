@@ -37,7 +37,7 @@ namespace Almevo.DiabetesCare.Shell.Presenters
             _patient = patient;
             _readings = readingsPresenter;
             _printMode = printMode;
-            var hasReadings = ((IEnumerable<DomainModel.Readings.Entities.SingleReading>)_readings.RawReadings).Any();
+            var hasReadings = _readings.RawReadings.Count > 0;
             var hasVisits = VisitsShown(patient, readingsPresenter).Count > 0;
             ReportElements = Enum.GetValues(typeof(ReportType)).Cast<ReportType>()
                 .Select(type => new ReportElement(this, type, IsVisitsReport(type) ? hasVisits : hasReadings)).ToList();
