@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Threading;
 using System.Windows;
+using System.Windows.Markup;
 using System.Windows.Media.Imaging;
 using Almevo.DiabetesCare.Commons;
 using Almevo.DiabetesCare.Commons.IoC;
@@ -18,7 +19,7 @@ using StructureMap;
 namespace GlucoContro
 {
     /// <summary>
-    /// The start: log, splash, IoC, database, culture, locks and reports, then the main window with
+    /// The start: log, culture, splash, IoC, database, locks and reports, then the main window with
     /// the home screen, or the update screen when an update is offered
     /// </summary>
     public partial class App : Application
@@ -27,6 +28,13 @@ namespace GlucoContro
         {
             base.OnStartup(e);
             XmlConfigurator.Configure();
+            var culture = ConfigurationManager.AppSettings["Culture"];
+            GlobalizationService.SetCurrentCulture(string.IsNullOrEmpty(culture) ? "pl-PL" : culture);
+            Thread.CurrentThread.CurrentCulture = GlobalizationService.CurrentCultureInfo;
+            Thread.CurrentThread.CurrentUICulture = GlobalizationService.CurrentCultureInfo;
+            // WPF formats bindings in FrameworkElement.Language, en-US unless told, so every element gets the program's culture
+            FrameworkElement.LanguageProperty.OverrideMetadata(typeof(FrameworkElement),
+                new FrameworkPropertyMetadata(XmlLanguage.GetLanguage(GlobalizationService.CurrentCultureInfo.IetfLanguageTag)));
             Splasher.Splash = new Almevo.DiabetesCare.ShellLogic.Views.SplashScreen.SplashScreen(
                 new BitmapImage(new Uri("pack://application:,,,/Media/splash.png")));
             Splasher.ShowSplash();
@@ -41,10 +49,6 @@ namespace GlucoContro
                 return;
             }
 
-            var culture = ConfigurationManager.AppSettings["Culture"];
-            GlobalizationService.SetCurrentCulture(string.IsNullOrEmpty(culture) ? "pl-PL" : culture);
-            Thread.CurrentThread.CurrentCulture = GlobalizationService.CurrentCultureInfo;
-            Thread.CurrentThread.CurrentUICulture = GlobalizationService.CurrentCultureInfo;
             LocksManagementService.Initialize();
             LocalizedReportService.BuildLocalizedReports(ReportGenerator.GetReportsDictionary(), typeof(ReportGenerator).Assembly, LocalizedTechnicalTextsService.Loc);
             Properties["appType"] = ConfigurationManager.AppSettings["AppType"] ?? string.Empty;

@@ -28,12 +28,11 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
 
         public UpdatePresenter(Shell.Presenters.IApplicationContext applicationContext) : base(applicationContext)
         {
+            _postponeDays = TimeSpan.FromDays(1);
             SetView(new UpdateView(), null);
             // Hooks UpdateProgress to the singleton so download progress reaches this presenter.
             // UpdateProgress copes with calls from any thread.
             UpdateManager.Instance.Progress = UpdateProgress;
-
-            _postponeDays = TimeSpan.FromDays(1);
         }
 
         public System.Windows.Input.ICommand Update

@@ -47,10 +47,11 @@ namespace Almevo.DiabetesCare.ShellLogic.Services
         {
             get
             {
-                if (_versionInfo == null && Location != null)
+                if (_versionInfo == null)
                 {
                     try
                     {
+                        if (Location == null) return null;
                         using (var client = new WebClient())
                         {
                             var lines = client.DownloadString(new Uri(Location, VersionFile))
@@ -134,7 +135,8 @@ namespace Almevo.DiabetesCare.ShellLogic.Services
         }
 
         /// <summary>
-        /// The folder or address of UpdateLocation, ending in a separator so that file names resolve inside it
+        /// The folder or address of UpdateLocation, ending in a separator so that file names resolve inside it;
+        /// a relative folder lies in the program's folder
         /// </summary>
         private static Uri Location
         {
@@ -142,7 +144,10 @@ namespace Almevo.DiabetesCare.ShellLogic.Services
             {
                 var location = ConfigurationManager.AppSettings["UpdateLocation"];
                 if (string.IsNullOrEmpty(location)) return null;
-                return new Uri(location.EndsWith("/") || location.EndsWith("\\") ? location : location + "/");
+                if (!location.EndsWith("/") && !location.EndsWith("\\")) location += "/";
+                Uri uri;
+                return Uri.TryCreate(location, UriKind.Absolute, out uri)
+                    ? uri : new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, location));
             }
         }
     }

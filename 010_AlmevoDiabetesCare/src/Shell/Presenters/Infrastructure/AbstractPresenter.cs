@@ -113,7 +113,7 @@ namespace Almevo.DiabetesCare.Shell.Presenters.Infrastructure
                 var elements = new List<Control>();
 
                 if (View.ToolbarElements != null) elements.AddRange(View.ToolbarElements);
-                elements.AddRange(_toolbarButtons.Values.Where(button => !elements.Contains(button)));
+                elements.AddRange(_toolbarButtons.Values.Where(added => !elements.Contains(added)));
 
                 SetView(View.Body, elements);
             }
@@ -133,7 +133,7 @@ namespace Almevo.DiabetesCare.Shell.Presenters.Infrastructure
                 var elements = new List<Control>();
 
                 if (View.ToolbarElements != null) elements.AddRange(View.ToolbarElements);
-                elements.AddRange(_toolbarButtons.Values.Where(button => !elements.Contains(button)));
+                elements.AddRange(_toolbarButtons.Values.Where(added => !elements.Contains(added)));
 
                 return elements;
             }
