@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Almevo.DiabetesCare.Shell.Events;
 using Almevo.DiabetesCare.Shell.Presenters;
+using Almevo.DiabetesCare.ShellHome.Presenters;
 
 namespace GlucoContro
 {
@@ -26,11 +27,17 @@ namespace GlucoContro
         }
 
         /// <summary>
-        /// Shows the presenter; one that has no view, as one whose patient is gone, is not shown
+        /// Shows the presenter; one that has no view, as one whose patient is gone, is not shown. A home
+        /// presenter opened becomes the home, and the way back starts from it.
         /// </summary>
         public void Open<T>(T presenter) where T : IPresenter
         {
             if (presenter == null || presenter.View == null) return;
+            if (presenter is HomePresenter)
+            {
+                _home = presenter;
+                _history.Clear();
+            }
             _history.Add(presenter);
             Show(presenter);
         }

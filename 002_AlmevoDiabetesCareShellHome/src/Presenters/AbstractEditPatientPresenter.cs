@@ -55,21 +55,22 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                 var helper = new PeselHelper(value, Patient.Nationality);
                 if(helper.IsValid())
                 {
-                    if(helper.BirthDate.HasValue)
-                        Patient.BirthDate = helper.BirthDate.Value;
                     if(helper.Sex.HasValue)
                     {
                         Patient.Sex = helper.Sex.Value;
                         this.OnPropertyChanged(e => e.Patient);
                     }
-                    BirthDateEnabled = false;
-                    BirthDateDay = Patient.BirthDate.Day;
-                    BirthDateYear = Patient.BirthDate.Year;
-                    BirthDateMonth = Patient.BirthDate.Month;
-                    this.OnPropertyChanged(e => e.BirthDateDay);
-                    this.OnPropertyChanged(e => e.BirthDateYear);
-                    this.OnPropertyChanged(e => e.BirthDateMonth);
-        
+                    if(helper.BirthDate.HasValue)
+                    {
+                        Patient.BirthDate = helper.BirthDate.Value;
+                        BirthDateEnabled = false;
+                        BirthDateDay = Patient.BirthDate.Day;
+                        BirthDateYear = Patient.BirthDate.Year;
+                        BirthDateMonth = Patient.BirthDate.Month;
+                        this.OnPropertyChanged(e => e.BirthDateDay);
+                        this.OnPropertyChanged(e => e.BirthDateYear);
+                        this.OnPropertyChanged(e => e.BirthDateMonth);
+                    }
                 }
                 else
                 {
