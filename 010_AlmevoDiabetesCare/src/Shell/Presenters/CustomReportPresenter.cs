@@ -6,6 +6,7 @@ using Almevo.DiabetesCare.Commons;
 using Almevo.DiabetesCare.Commons.Collections;
 using Almevo.DiabetesCare.Commons.Repositories;
 using Almevo.DiabetesCare.DomainModel.Patients.Entities;
+using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using Almevo.DiabetesCare.Globalization;
 using Almevo.DiabetesCare.Reports;
 using Almevo.DiabetesCare.Reports.DomainModel.Assemblers;
@@ -130,13 +131,14 @@ namespace Almevo.DiabetesCare.Shell.Presenters
         }
 
         /// <summary>
-        /// The patient's visits on the days shown
+        /// The patient's visits on the days shown, and the visits that hold the readings shown
         /// </summary>
         private static CommentsCollection VisitsShown(Patient patient, IPatientReadingsPresenter readings)
         {
             var visits = new CommentsCollection();
+            var holding = new HashSet<Guid>(((IEnumerable<SingleReading>)readings.RawReadings).Where(r => r.Comment != null).Select(r => r.Comment.Id));
             foreach (var visit in ObjectFactory.GetInstance<ICommentsRepository>().FindVisits(patient.Id)
-                .Where(v => (readings.ShownFrom == null || v.Timestamp.Date >= readings.ShownFrom) && (readings.ShownTo == null || v.Timestamp.Date <= readings.ShownTo)))
+                .Where(v => holding.Contains(v.Id) || ((readings.ShownFrom == null || v.Timestamp.Date >= readings.ShownFrom) && (readings.ShownTo == null || v.Timestamp.Date <= readings.ShownTo))))
                 visits.Add(visit);
             return visits;
         }
@@ -149,7 +151,13 @@ namespace Almevo.DiabetesCare.Shell.Presenters
                     string.Format("{0:d} - {1:d}", _readings.ShownFrom, _readings.ShownTo)
                 }.Concat(ReportElements.Where(e => e.IsSelected).Select(e => e.Name)).ToList();
             this.OnPropertyChanged(p => p.Preview);
+        }
 
+        /// <summary>
+        /// The personal report keeps what the user ticks
+        /// </summary>
+        private void KeepChoice()
+        {
             if (_personalizedMode)
                 ObjectFactory.GetInstance<ISettingsRepository>().SetKey(PersonalElementsKey,
                     string.Join(",", ReportElements.Where(e => e.IsSelected).Select(e => e.Type.ToString()).ToArray()));
@@ -186,6 +194,7 @@ namespace Almevo.DiabetesCare.Shell.Presenters
                 {
                     Select(value);
                     _owner.UpdatePreview();
+                    _owner.KeepChoice();
                 }
             }
 

@@ -7,6 +7,7 @@ using System.Windows.Shapes;
 using Almevo.DiabetesCare.Commons;
 using Almevo.DiabetesCare.Commons.Helpers;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
+using Almevo.DiabetesCare.DomainModel.Readings.Enums;
 using Almevo.DiabetesCare.Globalization;
 using Almevo.DiabetesCare.Globalization.MetricsLocalization;
 using Almevo.DiabetesCare.Globalization.MetricsLocalization.Conversions;
@@ -68,12 +69,13 @@ namespace Almevo.DiabetesCare.Shell.Presenters
                 AddFigure("TxtMean", report.MeasurementsAvg.ToString());
                 AddFigure("TxtMinimum", report.MeasurementsMin.ToString());
                 AddFigure("TxtMaximum", report.MeasurementsMax.ToString());
-                AddFigure("TxtStandardDeviation", MetricConversionsService.ConvertForReadOnly(deviation, Metrics.BloodGlucose).ToString());
+                AddFigure("TxtStandardDeviation", Math.Round(MetricConversionsService.ConvertForReadOnly(deviation, Metrics.BloodGlucose), 1).ToString());
                 AddFigure("TxtHbA1cEstimate", hba1c == null ? "-" : string.Format("{0:0} - {1:0} %", hba1c.Min() * 100, hba1c.Max() * 100));
 
-                // the first three shares are below, within and above the norms
-                Shares = report.MeasurementsPercentageShare.Take(3)
-                    .Select((share, i) => new KeyValuePair<MeasurementPercentageShare, Brush>(share, ShareBrushes[i])).ToList();
+                // the first three shares are below, within and above the norms; fasting readings alone have none
+                if (readings.Any(r => !r.Flags.HasFlag(SingleReadingFlags.Fasting)))
+                    Shares = report.MeasurementsPercentageShare.Take(3)
+                        .Select((share, i) => new KeyValuePair<MeasurementPercentageShare, Brush>(share, ShareBrushes[i])).ToList();
             }
             DrawPie();
             this.OnPropertyChanged(p => p.Figures);

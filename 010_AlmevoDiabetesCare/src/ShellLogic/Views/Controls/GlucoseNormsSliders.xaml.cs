@@ -42,6 +42,8 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Controls
                                              };
             splitter1.DragCompleted += (sender, e) => ((PatientSettingsPresenter)DataContext).Update();
             splitter2.DragCompleted += (sender, e) => ((PatientSettingsPresenter)DataContext).Update();
+            HighLabel.LostFocus += (sender, e) => ((PatientSettingsPresenter)DataContext).Update();
+            LowLabel.LostFocus += (sender, e) => ((PatientSettingsPresenter)DataContext).Update();
         }
 
         private void splitter_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
