@@ -63,9 +63,7 @@ namespace GlucoContro
                         window.Open(new UpdatePresenter(window));
                         return;
                     }
-                    var home = new HomePresenter(window);
-                    window.ReplaceHomePresenter(home);
-                    window.Open(home);
+                    window.Open(new HomePresenter(window));
                 });
             window.Show();
         }

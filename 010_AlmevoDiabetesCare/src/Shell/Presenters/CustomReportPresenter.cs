@@ -137,8 +137,10 @@ namespace Almevo.DiabetesCare.Shell.Presenters
         {
             var visits = new CommentsCollection();
             var holding = new HashSet<Guid>(((IEnumerable<SingleReading>)readings.RawReadings).Where(r => r.Comment != null).Select(r => r.Comment.Id));
+            var from = readings.ShownFrom;
+            var to = readings.ShownTo;
             foreach (var visit in ObjectFactory.GetInstance<ICommentsRepository>().FindVisits(patient.Id)
-                .Where(v => holding.Contains(v.Id) || ((readings.ShownFrom == null || v.Timestamp.Date >= readings.ShownFrom) && (readings.ShownTo == null || v.Timestamp.Date <= readings.ShownTo))))
+                .Where(v => holding.Contains(v.Id) || ((from == null || v.Timestamp.Date >= from) && (to == null || v.Timestamp.Date <= to))))
                 visits.Add(visit);
             return visits;
         }
