@@ -85,17 +85,16 @@ namespace Almevo.DiabetesCare.Commons
                     resultingBytes =
                         GetSerializedXmlBytes(encryptedXMLstream, exportStream, databaseExport);
 
-                    FileStream file = new FileStream(filename, FileMode.Create, FileAccess.Write);
-                    file.Write(resultingBytes, 0, resultingBytes.Length);
-                    file.Close();
+                    using (FileStream file = new FileStream(filename, FileMode.Create, FileAccess.Write))
+                        file.Write(resultingBytes, 0, resultingBytes.Length);
                 }
                 else
                 {
-                    FileStream file = new FileStream(filename, FileMode.Create, FileAccess.Write);
-                    XmlSerializer ser = new XmlSerializer(typeof(DatabaseMobilityObject));
-                    ser.Serialize(file, databaseExport);
-
-                    file.Close();
+                    using (FileStream file = new FileStream(filename, FileMode.Create, FileAccess.Write))
+                    {
+                        XmlSerializer ser = new XmlSerializer(typeof(DatabaseMobilityObject));
+                        ser.Serialize(file, databaseExport);
+                    }
                 }
 
                 return true;

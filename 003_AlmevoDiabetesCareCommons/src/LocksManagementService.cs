@@ -121,8 +121,8 @@ namespace Almevo.DiabetesCare.Commons
                             // LockDate.
                             if (now.Subtract(al.LockDate).TotalMinutes > 3)
                             {
-                                al.LockDate = DateTime.Now;
                                 locksRepository.RenewLock(al.StationId, al.ObjectId, al.LockObjectType); 
+                                al.LockDate = DateTime.Now;
                             }
                         }
                     }

@@ -8,7 +8,7 @@ namespace Almevo.DiabetesCare.Commons
         public static void RunInThread(string name, bool isBackground, ThreadStart action)
         {
             Thread th = new Thread(action);
-            th.IsBackground = true;
+            th.IsBackground = isBackground;
             th.Name = name;
             th.CurrentCulture = GlobalizationService.CurrentCultureInfo;
             th.CurrentUICulture = GlobalizationService.CurrentCultureInfo;
@@ -18,7 +18,7 @@ namespace Almevo.DiabetesCare.Commons
         public static void RunInThread(string name, bool isBackground, ParameterizedThreadStart action,object parameters)
         {
             Thread th = new Thread(action);
-            th.IsBackground = true;
+            th.IsBackground = isBackground;
             th.Name = name;
             th.CurrentCulture = GlobalizationService.CurrentCultureInfo;
             th.CurrentUICulture = GlobalizationService.CurrentCultureInfo;

@@ -37,7 +37,8 @@ namespace Almevo.DiabetesCare.Commons.Services
                 // SmtpPort and SmtpEnableSsl (smtp.gmail.com, 587 and SSL when unset),
                 // authenticating as the sender address rather than the Windows user.
                 var settings = ConfigurationManager.AppSettings;
-                var smtp = new SmtpClient
+                // Disposing the client and the message releases their resources once Send returns or throws.
+                using (var smtp = new SmtpClient
                 {
                     Host = settings["SmtpHost"] ?? "smtp.gmail.com",
                     Port = int.Parse(settings["SmtpPort"] ?? "587"),
@@ -45,8 +46,7 @@ namespace Almevo.DiabetesCare.Commons.Services
                     DeliveryMethod = SmtpDeliveryMethod.Network,
                     UseDefaultCredentials = false,
                     Credentials = new NetworkCredential(from.Address, "<SMTP_PASSWORD>")
-                };
-                // Disposing the message releases its resources once Send returns or throws.
+                })
                 using (var message = new MailMessage(from, to)
                 {
                     Subject = "Exception from ValraRia",

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS;
 using Almevo.DiabetesCare.DomainModel.Readings.Enums;
 using ContourDriver;
@@ -149,6 +150,27 @@ namespace Almevo.DiabetesCare.Tests.Commons
 
             Assert.False(driver.ConnectContour());
             Assert.True(cancelled);
+        }
+
+        [Fact]
+        public void CancelDuringTheDownloadOrTheClockPromptEndsTheConnection()
+        {
+            UseMeter(Header("7600P1234567", DateTime.Now) + Results + "L|1|N\n");
+            var driver = new BayerDeviceDriver();
+            driver.OnDownloadingProgress += (s, e) => driver.CancelConnection();
+            Assert.False(driver.ConnectContour());
+            var legacy = new LegacyContourDriver();
+            legacy.OnDownloadingProgress += (s, e) => legacy.CancelConnection();
+            Assert.False(legacy.ConnectContour());
+
+            var meterDate = new DateTime(2018, 1, 4, 13, 5, 0);
+            UseMeter(Header("7600P1234567", meterDate) + Results + "L|1|N\n");
+            driver = new BayerDeviceDriver();
+            driver.OnDateTimeIncorrect += (s, e) => driver.CancelConnection();
+            var connect = Task.Run(() => driver.ConnectContour());
+            Assert.True(connect.Wait(10000));
+            Assert.False(connect.Result);
+            Assert.Equal(meterDate, MeterFile.Config.DateTime);
         }
 
         [Fact]

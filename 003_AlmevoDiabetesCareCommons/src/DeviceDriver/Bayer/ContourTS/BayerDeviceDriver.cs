@@ -297,6 +297,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         public bool ConnectContour(bool autoconnect, string portName)
         {
             this._cancel = new AutoResetEvent(false);
+            this.ResetResponses();
             this.gm = null;
             return this.ProcessContourConnect();
         }
@@ -521,7 +522,18 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         /// <returns>True if operation is successful, otherwise false</returns>
         public bool ConnectOnyx()
         {
+            this.ResetResponses();
             return this.ProcessConnectOnyx();
+        }
+
+        /// <summary>
+        /// Clears the user's answers that a cancelled connection left signalled.
+        /// </summary>
+        private void ResetResponses()
+        {
+            this._setTimeResponse.Reset();
+            this._setNormsResponse.Reset();
+            this._continueWithData.Reset();
         }
 
         /// <summary>
@@ -601,6 +613,11 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         public void CancelConnection()
         {
             this._cancel.Set();
+            this._skipDateTimeSet = true;
+            this._skipNormsSet = true;
+            this._setTimeResponse.Set();
+            this._setNormsResponse.Set();
+            this._continueWithData.Set();
 
             if (this.gm != null)
             {
@@ -661,7 +678,11 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
 
                     var s = new Stopwatch();
                     s.Start();
-                    DownloadData(meter);
+                    if (!this.DownloadData(meter))
+                    {
+                        return false;
+                    }
+
                     s.Stop();
                     Console.Out.WriteLine("DOWNLOADED IN:" + s.Elapsed);
 
@@ -773,9 +794,9 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                     s.Start();
                     var dtct = this.dtm as ContourTSDataTransferMode;
 
-                    if (dtct != null)
+                    if (dtct != null && !this.DownloadData(dtct))
                     {
-                        this.DownloadData(dtct);
+                        return false;
                     }
 
                     s.Stop();
@@ -1441,9 +1462,12 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                     return null;
                 }
 
-                var ret = new byte[stream.Length];
-                stream.Read(ret, 0, (int)stream.Length);
-                return ret;
+                using (stream)
+                {
+                    var ret = new byte[stream.Length];
+                    stream.Read(ret, 0, (int)stream.Length);
+                    return ret;
+                }
             }
         }
 

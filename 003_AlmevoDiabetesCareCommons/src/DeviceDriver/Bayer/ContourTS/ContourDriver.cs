@@ -114,6 +114,9 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         public bool Connect(bool autoconnect, string portName)
         {
             _cancel = new AutoResetEvent(false);
+            _setTimeResponse.Reset();
+            _setNormsResponse.Reset();
+            _continueWithData.Reset();
             gm = null;
             return Ping();
         }
@@ -152,6 +155,11 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
         public void CancelConnection()
         {
             _cancel.Set();
+            _skipDateTimeSet = true;
+            _skipNormsSet = true;
+            _setTimeResponse.Set();
+            _setNormsResponse.Set();
+            _continueWithData.Set();
             if (gm != null)
             {
                 gm.Cancel.Set();
@@ -185,8 +193,8 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                     if (_cancel.WaitOne(0))
                         return Cancel();
                     var sw = Stopwatch.StartNew();
-                    if (dtm is ContourTSDataTransferMode)
-                        DownloadData((ContourTSDataTransferMode) dtm);
+                    if (dtm is ContourTSDataTransferMode && !DownloadData((ContourTSDataTransferMode) dtm))
+                        return false;
                     sw.Stop();
                     Console.Out.WriteLine("DOWNLOADED IN:" + sw.Elapsed);
                     if (_cancel.WaitOne(0))
@@ -560,9 +568,12 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                         stream = assembly.GetManifestResourceStream("Almevo.DiabetesCare.Commons.Media.ContourTS.jpg");
                     }
                 if (stream == null) return null;
-                var byteArray = new byte[stream.Length];
-                stream.Read(byteArray, 0, (int)stream.Length);
-                return byteArray;
+                using (stream)
+                {
+                    var byteArray = new byte[stream.Length];
+                    stream.Read(byteArray, 0, (int)stream.Length);
+                    return byteArray;
+                }
             }
         }
 
