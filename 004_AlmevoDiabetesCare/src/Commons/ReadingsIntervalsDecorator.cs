@@ -62,8 +62,7 @@ namespace Almevo.DiabetesCare.Commons
                     catch
                     {
                         //The new interval cannot be added.
-                        if (_intervals.ContainsKey(interval.Start)) 
-                            _intervals.Remove(interval.Start);
+                        return;
                     }
                 }
      
@@ -160,14 +159,12 @@ namespace Almevo.DiabetesCare.Commons
 
         public IDictionary<DayIntervalViewModel, IEnumerable<SingleReading>> ForDay(SingleDayReadings day)
         {
-
-            if (_cache.ContainsKey(day.Day))
-                return _cache[day.Day];
-
-
             var result = new Dictionary<DayIntervalViewModel, IEnumerable<SingleReading>>();
             lock (_sync)
             {
+                if (_cache.ContainsKey(day.Day))
+                    return _cache[day.Day];
+
                 foreach (var interval in _intervals.Values)
                 {
                     result.Add(new DayIntervalViewModel(interval), new List<SingleReading>());
@@ -176,8 +173,10 @@ namespace Almevo.DiabetesCare.Commons
 
                 foreach (var reading in day)
                 {
-                    var relatedInterval = GetIntervalFor(reading);
-                    ((List<SingleReading>)result[new DayIntervalViewModel(relatedInterval)]).Add(reading);
+                    var relatedInterval = new DayIntervalViewModel(GetIntervalFor(reading));
+                    if (!result.ContainsKey(relatedInterval))
+                        result.Add(relatedInterval, new List<SingleReading>());
+                    ((List<SingleReading>)result[relatedInterval]).Add(reading);
                 }
 
                 _cache[day.Day] = result;

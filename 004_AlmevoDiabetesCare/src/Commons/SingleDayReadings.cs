@@ -54,7 +54,7 @@ namespace Almevo.DiabetesCare.Commons
             lock (_sync)
             {
                 return
-                _readings.Select(singleReading => singleReading.Value).GetEnumerator();
+                _readings.Select(singleReading => singleReading.Value).ToList().GetEnumerator();
             }
         }
 
@@ -70,12 +70,12 @@ namespace Almevo.DiabetesCare.Commons
 
         public void Add(SingleReading item)
         {
-            if (!_day.HasValue) this._day = item.Timestamp.Date;
-
-            if (item.Timestamp.Date != _day.Value) throw new ArgumentOutOfRangeException("This reading is not for the same day as the collection.");
-
             lock (_sync)
             {
+                if (!_day.HasValue) this._day = item.Timestamp.Date;
+
+                if (item.Timestamp.Date != _day.Value) throw new ArgumentOutOfRangeException("This reading is not for the same day as the collection.");
+
                 if (!_readings.ContainsKey(item.Timestamp))
                     _readings.Add(item.Timestamp, item);
                 else
@@ -101,17 +101,20 @@ namespace Almevo.DiabetesCare.Commons
 
         public void CopyTo(SingleReading[] array, int arrayIndex)
         {
-            if (arrayIndex > Count - 1) throw new ArgumentOutOfRangeException();
+            if (arrayIndex > array.Length - Count) throw new ArgumentException();
             if (arrayIndex < 0) throw new ArgumentOutOfRangeException();
             lock (_sync)
             {
-                for (int i = arrayIndex, x = 0; i < Count; i++, x++) array[x] = _readings.ElementAt(i).Value;
+                for (int i = 0; i < Count; i++) array[arrayIndex + i] = _readings.ElementAt(i).Value;
             }
         }
 
         public bool Remove(SingleReading item)
         {
-            return _readings.Remove(item.Timestamp);
+            lock (_sync)
+            {
+                return _readings.Remove(item.Timestamp);
+            }
         }
 
 

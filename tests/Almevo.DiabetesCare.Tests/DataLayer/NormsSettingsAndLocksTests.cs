@@ -31,6 +31,12 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
             Assert.Equal(130, norms.GetNorm(patientId).PreMealHigh);
             Assert.Equal(2, norms.FindAll().Count);
             Assert.Equal(2, norms.Find(new List<Guid> { patientId }).Count);
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => new ValuesNorm { PreMealHigh = 100, PreMealLow = 120 });
+            Assert.Throws<ArgumentOutOfRangeException>(() => new ValuesNorm { PostMealHigh = 100, PostMealLow = 120 });
+            var norm = new ValuesNorm { PreMealLow = 70, PostMealLow = 70 };
+            norm.PreMealLow = 80;
+            norm.PostMealLow = 80;
         }
 
         [Fact]

@@ -82,6 +82,8 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
             var tree = new AhoCorasickTree(patients.ListAll());
             Assert.Equal(new[] { "Nowak", "Nowakowski" }, tree.FindAll("Now").Select(p => p.LastName).OrderBy(n => n));
             Assert.Equal(new[] { "Jan" }, tree.FindAll("ja").Select(p => p.FirstName));
+            Assert.Empty(tree.FindAll("x"));
+            Assert.Empty(tree.FindAll("nox"));
         }
     }
 }

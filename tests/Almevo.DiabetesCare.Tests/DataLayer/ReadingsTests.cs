@@ -4,6 +4,8 @@ using System.Linq;
 using Almevo.DiabetesCare.Commons;
 using Almevo.DiabetesCare.Commons.Collections;
 using Almevo.DiabetesCare.DomainModel.Infrastructure;
+using Almevo.DiabetesCare.DomainModel.Intervals.Entities;
+using Almevo.DiabetesCare.DomainModel.Intervals.PresentationModels;
 using Almevo.DiabetesCare.DomainModel.Patients.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Entities;
 using Almevo.DiabetesCare.DomainModel.Readings.Enums;
@@ -124,6 +126,42 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
 
             readings.ClearReadings(patientId);
             Assert.Equal(0, readings.CountAll());
+        }
+    
+        [Fact]
+        public void ReadingsAreSplitByTheDayIntervals()
+        {
+            var day = new SingleDayReadings(Day) { new SingleReading(Day.AddHours(7), 90), new SingleReading(Day.AddHours(13), 180) };
+            Assert.Equal(new[] { 90m, 180m }, new ReadingsIntervalsDecorator().ForDay(day).Single().Value.Select(r => r.Value).OrderBy(v => v));
+
+            var intervals = new ReadingsIntervalsDecorator();
+            intervals.AddInterval(new DayInterval("Morning", TimeSpan.FromHours(6), TimeSpan.FromHours(12)));
+            intervals.AddInterval(new DayInterval("Day", TimeSpan.FromHours(12), TimeSpan.FromHours(18)));
+            intervals.AddInterval(new DayInterval("Overlap", TimeSpan.FromHours(10), TimeSpan.FromHours(14)));
+            Assert.Equal(new[] { "Morning", "Day" }, intervals.Select(i => i.Name));
+            var split = intervals.ForDay(day);
+            Assert.Equal(90m, split[new DayIntervalViewModel(intervals.First())].Single().Value);
+            Assert.NotEqual(new DayIntervalViewModel("M", new TimeSpan(1, 1, 0), new TimeSpan(11, 1, 0)), new DayIntervalViewModel("M", new TimeSpan(1, 11, 0), new TimeSpan(1, 1, 0)));
+        }
+
+        [Fact]
+        public void CollectionsCopyToTheGivenIndexAndKeepEqualReadingsTogether()
+        {
+            var day = new SingleDayReadings(Day) { new SingleReading(Day.AddHours(7), 90), new SingleReading(Day.AddHours(13), 180) };
+            var readings = new SingleReading[4];
+            day.CopyTo(readings, 2);
+            Assert.Equal(new[] { 90m, 180m }, readings.Skip(2).Select(r => r.Value));
+            new SingleDayReadings(Day).CopyTo(readings, 4);
+
+            var days = new SingleDayReadings[3];
+            new ReadingsCollection { new SingleReading(Day.AddHours(7), 90) }.CopyTo(days, 1);
+            Assert.Equal(Day, days[1].Day);
+
+            var comments = new CommentsCollection { new PatientComment { Timestamp = Day, CommentBody = "a" } };
+            comments[0] = new PatientComment { Timestamp = Day, CommentBody = "b" };
+            Assert.Equal("b", comments.Single().CommentBody);
+
+            Assert.Single(new HashSet<SingleReading> { new SingleReading(Day, 90), new SingleReading(Day, 90) });
         }
     }
 }

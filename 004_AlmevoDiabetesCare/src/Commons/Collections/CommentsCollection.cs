@@ -105,7 +105,11 @@ namespace Almevo.DiabetesCare.Commons.Collections
         public PatientComment this[int index]
         {
             get { return _comments.Values[index]; }
-            set { _comments.Add(value.Timestamp, value); }
+            set
+            {
+                _comments.RemoveAt(index);
+                _comments.Add(value.Timestamp, value);
+            }
         }
 
         #endregion

@@ -24,7 +24,7 @@ namespace Almevo.DiabetesCare.Commons.Collections
         {
             lock (_sync)
             {
-                return _days.Values.GetEnumerator();
+                return _days.Values.ToList().GetEnumerator();
             }
         }
 
@@ -38,7 +38,7 @@ namespace Almevo.DiabetesCare.Commons.Collections
         {
             lock (_sync)
             {
-                return _days.Values.SelectMany(day => day).GetEnumerator();
+                return _days.Values.SelectMany(day => day).ToList().GetEnumerator();
             }
         }
 
@@ -129,28 +129,31 @@ namespace Almevo.DiabetesCare.Commons.Collections
         /// <param name="item">The reading to locate in the collection.</param>
         public bool Contains(SingleReading item)
         {
-            return _days.Values.SelectMany(day => day).Any(reading => reading == item);
+            lock (_sync)
+            {
+                return _days.Values.SelectMany(day => day).Any(reading => reading == item);
+            }
         }
 
 
         /// <summary>
         /// Copies the days of an existing <see cref="ReadingsCollection"/> to a
-        /// <see cref="SingleDayReadings"/>-array, starting at element index 0
-        /// of the target array and ending at element Count - 1.
+        /// <see cref="SingleDayReadings"/>-array, starting at element index arrayIndex
+        /// of the target array.
         /// </summary>
         /// <param name="array">The one-dimensional <see cref="SingleDayReadings"/>-array that is
         /// the destination of the elements copied from this ReadingsCollection.
         /// </param>
-        /// <param name="arrayIndex">Index in the collection to start at</param>
+        /// <param name="arrayIndex">Index in the array to start at</param>
         public void CopyTo(SingleDayReadings[] array, int arrayIndex)
         {
-            if (arrayIndex <= -1 || arrayIndex >= Count)
+            if (arrayIndex <= -1 || arrayIndex > array.Length - Count)
                 throw new ArgumentOutOfRangeException();
 
             lock (_sync)
             {
-                for (int c = arrayIndex, i = 0; c < Count; c++, i++)
-                    array[i] = this[c];
+                for (int c = 0; c < Count; c++)
+                    array[arrayIndex + c] = this[c];
             }
         }
 

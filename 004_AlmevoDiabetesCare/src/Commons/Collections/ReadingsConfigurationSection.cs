@@ -168,6 +168,10 @@ namespace Almevo.DiabetesCare.Commons.Collections
                     throw new ConfigurationErrorsException(LocERR);
 
             _to = new TimeSpan(hr, mn, 0);
+
+            if (_from.HasValue && _from > _to)
+                throw new ConfigurationErrorsException(LocERR);
+
             return _to.Value;
         }
 

@@ -30,25 +30,33 @@ namespace Almevo.DiabetesCare.DomainModel.Intervals.PresentationModels
         }
 
         /// <summary>
-        /// The key joins name, hours and minutes without padding, so seconds and days are ignored:
-        /// Morning, Start 6:30, End 10:05 gives Morning6:3010:5.
+        /// The key joins name, hours and minutes, so seconds and days are ignored:
+        /// Morning, Start 6:30, End 10:05 gives Morning|6:30-10:5.
         /// </summary>
+        private string Key
+        {
+            get
+            {
+                return String.Format("{0}|{1}:{2}-{3}:{4}",
+                                     Name,
+                                     Start.Hours,
+                                     Start.Minutes,
+                                     End.Hours,
+                                     End.Minutes);
+            }
+        }
+
         public override int GetHashCode()
         {
-            var rValue = String.Format("{0}{1}:{2}{3}:{4}",
-                                       Name,
-                                       Start.Hours,
-                                       Start.Minutes,
-                                       End.Hours,
-                                       End.Minutes);
-            return rValue.GetHashCode();
+            return Key.GetHashCode();
         }
 
         public override bool Equals(Object obj)
         {
-            // Two intervals are equal when their keys hash alike, so intervals that differ only in
+            // Two intervals are equal when their keys are, so intervals that differ only in
             // seconds compare equal.
-            return obj != null && GetHashCode() == obj.GetHashCode();
+            var other = obj as DayIntervalViewModel;
+            return other != null && Key == other.Key;
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Almevo.DiabetesCare.DomainModel.Norms.Entities
             get { return _preMealLow ?? 0; }
             set
             {
-                if (_preMealLow != null && value > PreMealHigh)
+                if (_preMealHigh != null && value > PreMealHigh)
                     throw new ArgumentOutOfRangeException();
                 _preMealLow = value;
             }
@@ -61,7 +61,7 @@ namespace Almevo.DiabetesCare.DomainModel.Norms.Entities
             get { return _preMealHigh ?? 0; }
             set
             {
-                if (_preMealHigh != null && value < PreMealLow)
+                if (_preMealLow != null && value < PreMealLow)
                     throw new ArgumentOutOfRangeException();
                 _preMealHigh = value;
             }
@@ -72,7 +72,7 @@ namespace Almevo.DiabetesCare.DomainModel.Norms.Entities
             get { return _postMealLow ?? 0; }
             set
             {
-                if (_postMealLow != null && value > PostMealHigh)
+                if (_postMealHigh != null && value > PostMealHigh)
                     throw new ArgumentOutOfRangeException();
                 _postMealLow = value;
             }
@@ -83,7 +83,7 @@ namespace Almevo.DiabetesCare.DomainModel.Norms.Entities
             get { return _postMealHigh ?? 0; }
             set
             {
-                if (_postMealHigh != null && value < PostMealLow)
+                if (_postMealLow != null && value < PostMealLow)
                     throw new ArgumentOutOfRangeException();
                 _postMealHigh = value;
             }

@@ -3,7 +3,7 @@
  * trie and answers prefix queries against it. Building records each patient on every node along
  * each name's path, so the node a prefix reaches already lists every patient whose first or last
  * name starts with it; failure links are then added breadth-first. FindAll walks the lowercased
- * query, falling back along failure links, and returns the results of the node it ends on.
+ * query from the root and returns the results of the node it ends on, or none when it leaves the trie.
  * Replacing Keywords rebuilds the whole tree.
  */
 using System;
@@ -283,10 +283,9 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
 
         /// <summary>
         /// An empty text returns the root's own result list, holding every patient. Otherwise each
-        /// character moves to a child, following failure links when none exists; at the root a
-        /// missing character leaves the walk there. Only the node reached after the last character
-        /// adds results, so no lists patients with a name starting no, and a last character found
-        /// nowhere leaves the root, returning every patient.
+        /// character moves to a child; a missing child means no name starts with the text, and the
+        /// list comes back empty. Only the node reached after the last character adds results, so
+        /// no lists patients with a name starting no.
         /// </summary>
         public IList<PatientSummary> FindAll(string text)
         {
@@ -299,18 +298,9 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
 
             while (pos < text.Length)
             {
-                TreeNode temp = null;
-
-                while (temp == null)
-                {
-                    temp = parent.GetTransition(text[pos]);
-                    if (parent == _root)
-                    {
-                        break;
-                    }
-                    if (temp == null) parent = parent.Failure;
-                }
-                if (temp != null) parent = temp;
+                TreeNode temp = parent.GetTransition(text[pos]);
+                if (temp == null) return result;
+                parent = temp;
 
                 if (pos == text.Length - 1)
                     result.AddRange(parent.Results);

@@ -187,7 +187,7 @@ namespace Almevo.DiabetesCare.DomainModel.Readings.Entities
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Value.GetHashCode() ^ this.Timestamp.GetHashCode() ^ this.Flags.GetHashCode();
         }
 
         public static bool operator ==(SingleReading a, SingleReading b)
