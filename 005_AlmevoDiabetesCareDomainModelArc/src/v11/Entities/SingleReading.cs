@@ -110,7 +110,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Value.GetHashCode() ^ Timestamp.GetHashCode() ^ Flags.GetHashCode();
         }
 
         /// <summary>

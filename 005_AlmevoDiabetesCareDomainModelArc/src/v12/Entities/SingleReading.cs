@@ -146,7 +146,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Value.GetHashCode() ^ Timestamp.GetHashCode() ^ Flags.GetHashCode();
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v13.Entities
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Value.GetHashCode() ^ Timestamp.GetHashCode() ^ Flags.GetHashCode();
         }
 
         public static bool operator ==(SingleReading a, SingleReading b)
