@@ -93,7 +93,7 @@ namespace Almevo.DiabetesCare.Globalization.ReportsLocalization
 
         private Version GetCurrentVersion()
         {
-            var assembly = Assembly.GetExecutingAssembly();
+            var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
 
             return assembly.GetName().Version;
         }
