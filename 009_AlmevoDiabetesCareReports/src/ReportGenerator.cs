@@ -265,24 +265,25 @@ namespace Almevo.DiabetesCare.Reports
         {
             try
             {
-                // Open file for writing
-                FileStream  _FileStream =
+                // Open file for writing, closed also when the write fails
+                using (FileStream  _FileStream =
                    new FileStream(_FileName, FileMode.Create,
-                                    FileAccess.Write);
-                // Writes a block of bytes to this stream using data from
-                // a byte array.
-                _FileStream.Write(_ByteArray, 0, _ByteArray.Length);
-
-                // close file stream
-                _FileStream.Close();
+                                    FileAccess.Write))
+                {
+                    // Writes a block of bytes to this stream using data from
+                    // a byte array.
+                    _FileStream.Write(_ByteArray, 0, _ByteArray.Length);
+                }
 
                 return true;
             }
             catch (Exception _Exception)
             {
-                // Error
-                Console.WriteLine("Exception caught in process: {0}",
-                                    _Exception.ToString());
+                // Error: the user is told that the file was not written
+                _log.Error("Error while writing the report file", _Exception);
+                MessageBox.Show(string.Format(
+                        LocalizedTechnicalTextsService.Loc(this, "TxtSaveErrorOcc"),
+                        _Exception.Message));
             }
 
             // error occured, return false

@@ -91,6 +91,12 @@ namespace Almevo.DiabetesCare.Tests.Reports
             Assert.All(dto.MeasurementDataItems, row => Assert.Equal("200", column(row, midday)));
             Assert.Equal(28, dto.TrendItems.Count);
             Assert.Equal(28, dto.DevicesSummary.Single().ResultsCount);
+
+            var patientId = TestDatabase.Get<IPatientRepository>().ListAll().Single().Id;
+            var empty = ReportDtoAssembler.Translate(new ReadingsCollection(), TestDatabase.Get<IPatientIntervalsRepository>().GetPatientIntervals(patientId),
+                TestDatabase.Get<IPatientRepository>().Get(patientId), TestDatabase.Get<INormRepository>().GetNorm(patientId), First, First);
+            Assert.Equal(0, empty.MeasurementsCount);
+            Assert.Equal(0m, empty.MeasurementsMax);
         }
 
         [Fact]
@@ -107,6 +113,7 @@ namespace Almevo.DiabetesCare.Tests.Reports
                 var first = dto.VisitRowDataItems.Single(v => v.Comments.Contains("first")).Results;
                 Assert.Contains("Creatinine: <b>88.4 µmol/L</b>", first);
                 Assert.Contains("Body weight: <b>70 kg</b>", first);
+                Assert.DoesNotContain("mg/dl", first);
                 var second = dto.VisitRowDataItems.Single(v => v.Comments.Contains("second")).Results;
                 Assert.Contains("Random blood glucose: <b>10.0 mmol/L</b>", second);
             }

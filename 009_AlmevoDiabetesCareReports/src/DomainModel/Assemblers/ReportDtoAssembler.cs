@@ -162,9 +162,9 @@ namespace Almevo.DiabetesCare.Reports.DomainModel.Assemblers
 
             reportDto.Birthdate = patient.BirthDate.ToShortDateString();
             reportDto.MeasurementsCount = allMeasurements.Count;
-            reportDto.MeasurementsAvg = Math.Round(MetricConversionsService.ConvertForReadOnly(allMeasurements.Average(), MetricsEnum.BloodGlucose), 1);
-            reportDto.MeasurementsMax = MetricConversionsService.ConvertForReadOnly(allMeasurements.Max(), MetricsEnum.BloodGlucose);
-            reportDto.MeasurementsMin = MetricConversionsService.ConvertForReadOnly(allMeasurements.Min(), MetricsEnum.BloodGlucose);
+            reportDto.MeasurementsAvg = Math.Round(MetricConversionsService.ConvertForReadOnly(allMeasurements.DefaultIfEmpty().Average(), MetricsEnum.BloodGlucose), 1);
+            reportDto.MeasurementsMax = MetricConversionsService.ConvertForReadOnly(allMeasurements.DefaultIfEmpty().Max(), MetricsEnum.BloodGlucose);
+            reportDto.MeasurementsMin = MetricConversionsService.ConvertForReadOnly(allMeasurements.DefaultIfEmpty().Min(), MetricsEnum.BloodGlucose);
             reportDto.PatientFullName = patient.FirstName + " " + patient.LastName;
             reportDto.MeasurementsPercentageShare = measurementPercentageShares;
             reportDto.MeasurementDataItems = measurementDataItems;
