@@ -58,10 +58,10 @@ namespace Almevo.DiabetesCare.Commons
                 count ++;
 
                 rank += firstNameIndex >= 0
-                            ? obj.FirstName.Length - firstNameIndex + filter.Length / obj.FirstName.Length * 100
+                            ? obj.FirstName.Length - firstNameIndex + filter.Length * 100 / obj.FirstName.Length
                             : 0;
                 rank += lastNameIndex >= 0
-                            ? obj.LastName.Length - lastNameIndex + filter.Length / obj.LastName.Length * 100
+                            ? obj.LastName.Length - lastNameIndex + filter.Length * 100 / obj.LastName.Length
                             : 0;
 
             }

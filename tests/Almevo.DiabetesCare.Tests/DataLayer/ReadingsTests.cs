@@ -117,6 +117,7 @@ namespace Almevo.DiabetesCare.Tests.DataLayer
             Assert.Equal(Day.AddDays(3).AddHours(9), readings.GetMaxReadingDateByPatient(patientId));
             Assert.Null(readings.GetMinReadingDateByPatient(Guid.NewGuid()));
             Assert.Null(readings.GetMaxReadingDateByPatient(Guid.NewGuid()));
+            Assert.Equal(Day.AddDays(1), readings.GetMinDateForHundretResults(patientId, true, true, true, true, true, false, true, true).Date);
             Assert.True(readings.HasNext(patientId, Day.AddDays(2)));
             Assert.False(readings.HasNext(patientId, Day.AddDays(3).AddHours(9)));
 

@@ -64,6 +64,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                 catch (Exception e)
                 {
                     _log.Error(e.Message);
+                    throw;
                 }
 
                 tx.Commit();
@@ -101,6 +102,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                 catch (Exception e)
                 {
                     _log.Error(e.Message);
+                    throw;
                 }
                 tx.Commit();
                 return comments;
@@ -121,7 +123,8 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                 }
                 catch (Exception e)
                 {
-                    _log.Error(e.Message);    
+                    _log.Error(e.Message);
+                    throw;
                 }
                 tx.Commit();
             }

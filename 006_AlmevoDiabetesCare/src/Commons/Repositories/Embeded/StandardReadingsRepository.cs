@@ -128,6 +128,31 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
 
                 criteria.Add(AnyOfFlags(flags));
 
+                // Onyx readings have no flag here and always count.
+                if (!(showCL && showCTS && showCP))
+                {
+                    var disjunction = Restrictions.Disjunction();
+
+                    disjunction.Add(
+                        Restrictions.Or(
+                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.Onyx)),
+                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.OnyxH))
+                    ));
+
+                    if (showCL)
+                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourLink)));
+
+                    if (showCP)
+                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourPlus)));
+
+                    if (showCTS)
+                        disjunction.Add(Restrictions.Or(
+                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourTS)), 
+                            Restrictions.IsNull("DeviceSN")));
+
+                    criteria.Add(disjunction);
+                }
+
                 if (visitsIds != null)
                 {
                     criteria.CreateAlias("Comment", "c").Add(Restrictions.InG("c.Id", visitsIds));

@@ -93,8 +93,10 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Infrastructure
 		{
 			lock (_sync)
 			{
+				var previous = _sessionFactory;
 				NhibernateConfig.AddAssembly(assemblyName);
 				_sessionFactory = NhibernateConfig.BuildSessionFactory();
+				if (previous != null) previous.Close();
 			}
 		}
 

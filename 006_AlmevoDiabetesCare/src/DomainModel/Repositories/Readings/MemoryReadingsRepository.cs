@@ -53,10 +53,10 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 			enumerable =
 				enumerable.Where(
 					r =>
-					!(!(r.Flags == SingleReadingFlags.PostMeal & afterMeal)
-					&& !(r.Flags == SingleReadingFlags.PreMeal & beforeMeal)
-					&& !(r.Flags == SingleReadingFlags.Logbook & logbook)
-					&& !(r.Flags == SingleReadingFlags.Fasting & fasting))
+					!(!((r.Flags & SingleReadingFlags.PostMeal) != 0 & afterMeal)
+					&& !((r.Flags & SingleReadingFlags.PreMeal) != 0 & beforeMeal)
+					&& !((r.Flags & SingleReadingFlags.Logbook) != 0 & logbook)
+					&& !((r.Flags & SingleReadingFlags.Fasting) != 0 & fasting))
 			|| r.Flags == SingleReadingFlags.None & noMark
 				);
 			foreach (var singleReading in enumerable)
@@ -255,12 +255,12 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
 
 		public DateTime? GetMinReadingDateByVisit(IList<Guid> visits)
 		{
-			return _readings.Where(r => visits.Contains(r.Comment.Id)).Count() == 0 ? (DateTime?)null : _readings.Min(s => s.Timestamp.Date);
+			return _readings.Where(r => visits.Contains(r.Comment.Id)).Count() == 0 ? (DateTime?)null : _readings.Where(r => visits.Contains(r.Comment.Id)).Min(s => s.Timestamp.Date);
 		}
 
 		public DateTime? GetMaxReadingDateByVisit(IList<Guid> visits)
 		{
-			return _readings.Where(r => visits.Contains(r.Comment.Id)).Count() == 0 ? (DateTime?)null : _readings.Max(s => s.Timestamp.Date);
+			return _readings.Where(r => visits.Contains(r.Comment.Id)).Count() == 0 ? (DateTime?)null : _readings.Where(r => visits.Contains(r.Comment.Id)).Max(s => s.Timestamp.Date);
 		}
 
 		public DateTime? GetMinReadingDateByPatient(Guid patientId)
