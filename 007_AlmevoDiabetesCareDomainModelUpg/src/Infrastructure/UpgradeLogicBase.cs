@@ -15,7 +15,11 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.Infrastructure
                 foreach (var sql in _sqls)
                 {
                     var result = session.CreateSQLQuery(sql.Key).ExecuteUpdate();
-                    if (result < sql.Value) success = false;
+                    if (result < sql.Value)
+                    {
+                        success = false;
+                        errors.Add(string.Format("{0}: {1} rows changed, {2} expected", sql.Key, result, sql.Value));
+                    }
                 }
                 return success;
             }

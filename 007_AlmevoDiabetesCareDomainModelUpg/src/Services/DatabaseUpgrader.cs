@@ -80,6 +80,7 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.Services
                         catch (Exception ex)
                         {
                             _log.Error(ex.Message);
+                            _errors.Add(ex.Message);
                             hasErrorOccured = true;
                             break;
                         }
