@@ -136,8 +136,8 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
         public string GetBackButtonCaption()
         {
             return _applicationContext.PreviousPresenter is HomePresenter ? 
-                LocalizedTechnicalTextsService.Loc(this, "txtBtnBackToProfile") : 
-                LocalizedTechnicalTextsService.Loc(this, "txtBtnBackToUsers");
+                LocalizedTechnicalTextsService.Loc(this, "txtBtnBackToUsers") : 
+                LocalizedTechnicalTextsService.Loc(this, "txtBtnBackToProfile");
         }
 
         public string DiabetesSince

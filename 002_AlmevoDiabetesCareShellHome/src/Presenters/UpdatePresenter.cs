@@ -67,14 +67,25 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
         /// <summary>
         /// First called on a pool thread, where CheckAccess fails, so it re-posts itself with the
         /// same result to the window's dispatcher. The second call, on the UI thread, takes the
-        /// first branch. If AsyncState is not a Window, nothing happens.
+        /// first branch, which ends the call and reports its error. If AsyncState is not a Window,
+        /// nothing happens.
         /// </summary>
         void UpdateCompleted(IAsyncResult result)
         {
             var window = result.AsyncState as Window;
             if (window != null && window.Dispatcher.CheckAccess())
             {
-                if (UpdateManager.Instance.UpdateAvailable)
+                // EndInvoke rethrows what ApplyUpdated threw on the pool thread.
+                string error = null;
+                try
+                {
+                    ((Action)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
+                }
+                catch (Exception e)
+                {
+                    error = e.Message;
+                }
+                if (error == null && UpdateManager.Instance.UpdateAvailable)
                 {
                     // UpdateAction is hooked to Exit so that it runs while the app closes, after
                     // Shutdown has begun.
@@ -86,7 +97,8 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                     // The window is closed before the message box, so the message does not sit
                     // behind a topmost modal window.
                     window.Close();
-                    MessageBox.Show(Globalization.LocalizedTechnicalTextsService.Loc(this, "TxtApplicationUpdateCheckFailed"));
+                    MessageBox.Show(Globalization.LocalizedTechnicalTextsService.Loc(this, "TxtApplicationUpdateCheckFailed") +
+                                    (error == null ? string.Empty : Environment.NewLine + error));
                 }
                 
             }

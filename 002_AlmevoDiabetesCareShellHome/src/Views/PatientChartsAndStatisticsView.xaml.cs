@@ -12,6 +12,8 @@ namespace Almevo.DiabetesCare.ShellHome.Views
 
     public partial class PatientChartsAndStatisticsView
     {
+        private bool _handlersAdded;
+
         public PatientChartsAndStatisticsView()
         {
             InitializeComponent();
@@ -43,6 +45,9 @@ namespace Almevo.DiabetesCare.ShellHome.Views
                 tlMainView.SelectedEndDate = !presenter.DateTo.HasValue ? DateTime.Now.Date : presenter.DateTo.Value.Date;
                 tlMainView.SourceData = presenter.ReadingsSummary;
                 tlMainView.DrawTimeline();
+                // The view is loaded again on each return to it; its handlers are added once.
+                if (_handlersAdded) return;
+                _handlersAdded = true;
                 tlMainView.OnSelectedDatesChanged += this.TlMainView_OnSelectedDatesChanged;
 
                 presenter.DataUpdated += (sd, ar) =>
