@@ -16,6 +16,8 @@ namespace Almevo.DiabetesCare.Shell.Views
     /// </summary>
     public partial class PatientReadingsView : UserControl
     {
+        private PatientReadingsPresenter _subscribedPresenter;
+
         public PatientReadingsView()
         {
             InitializeComponent();
@@ -28,6 +30,10 @@ namespace Almevo.DiabetesCare.Shell.Views
         {
             PatientReadingsPresenter presenter = DataContext as PatientReadingsPresenter;
             if (presenter == null) return;
+            // Loaded and each showing call this; the presenter's handler is added once.
+            if (presenter != _subscribedPresenter)
+            {
+            _subscribedPresenter = presenter;
             presenter.PropertyChanged += (s, a) =>
                                               {
                                                   if (a.PropertyName.Equals("HighlightedReading"))
@@ -46,6 +52,7 @@ namespace Almevo.DiabetesCare.Shell.Views
                                                       }
                                                   }
                                               };
+            }
             ((Infrastructure.NormsConverter) Resources["normsConverter"]).High = presenter.HighValue;
             ((Infrastructure.NormsConverter) Resources["normsConverter"]).Low = presenter.LowValue;
         }

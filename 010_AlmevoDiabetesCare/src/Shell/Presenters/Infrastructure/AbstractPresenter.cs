@@ -209,6 +209,7 @@ namespace Almevo.DiabetesCare.Shell.Presenters.Infrastructure
         protected void RemoveButton(string caption)
         {
             View.ToolbarElements.Remove(FindButtonByCaption(caption));
+            lock (_collectionsSync) _toolbarButtons.Remove(caption);
         }
 
         protected void RemoveButtonAll()

@@ -38,6 +38,7 @@ namespace Almevo.DiabetesCare.Shell.Views.Controls
         private double _dayFactor;
         private int _totalDays;
         private DateTime _selectedStartDate;
+        private bool _handlersAdded;
         /// <summary>
         /// X limits in MainGrid coordinates, taken when a splitter drag starts and checked on every
         /// preview move so one splitter cannot cross the other.
@@ -91,16 +92,23 @@ namespace Almevo.DiabetesCare.Shell.Views.Controls
         {
             InitializeComponent();
             TimescaleFormat = "dd MMM yyyy";
-            // The first draw replaces these fixed selected dates with the dates read back from the
-            // column widths.
+            // The whole range is selected until the dates are set; the first draw replaces the
+            // selected dates with the dates read back from the column widths.
             StartDate = DateTime.Now.AddYears(-3);
-            SelectedStartDate = new DateTime(2015, 6, 10);
+            SelectedStartDate = StartDate;
             EndDate = DateTime.Now;
-            SelectedEndDate = new DateTime(2015, 8, 3);
+            SelectedEndDate = EndDate;
             // Splitter handlers and the first draw wait for Loaded, when MainGrid has an actual
             // size to scale against.
             Loaded += (o, args) =>
             {
+                // Loaded comes again each time the control is shown; the handlers are added once.
+                if (_handlersAdded)
+                {
+                    DrawTimeline();
+                    return;
+                }
+                _handlersAdded = true;
                 splitterAfter.MouseMove += splitter_MouseMove;
                 splitterBefore.MouseMove += splitter_MouseMove;
                 splitterAfter.PreviewMouseMove += SplitterAfter_PreviewMouseMove;
@@ -353,10 +361,11 @@ namespace Almevo.DiabetesCare.Shell.Views.Controls
             double totalDays = TotalDays/MainGrid.ActualWidth;
 
             lblSelectedStartDate.Content = StartDate.AddDays(MainGrid.ColumnDefinitions[0].ActualWidth*totalDays).ToString(TimescaleFormat);
-            // The end position adds column 2's width to column 0's; splitter columns 1 and 3 are
-            // not counted.
+            // The end position adds the widths of columns 0 to 3, the splitters included, so it
+            // lies where column 4 begins, as SelectedEndDate does.
             lblSelectedEndDate.Content =
-                StartDate.AddDays((MainGrid.ColumnDefinitions[0].ActualWidth + MainGrid.ColumnDefinitions[2].ActualWidth)*totalDays).ToString(TimescaleFormat);
+                StartDate.AddDays((MainGrid.ColumnDefinitions[0].ActualWidth + MainGrid.ColumnDefinitions[1].ActualWidth +
+                                   MainGrid.ColumnDefinitions[2].ActualWidth + MainGrid.ColumnDefinitions[3].ActualWidth)*totalDays).ToString(TimescaleFormat);
         }
 
         private void UpdateLabels()

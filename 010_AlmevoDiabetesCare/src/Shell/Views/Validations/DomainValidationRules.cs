@@ -4,6 +4,7 @@ using Almevo.DiabetesCare.Globalization;
 using Almevo.DiabetesCare.Commons.Helpers;
 using Almevo.DiabetesCare.Globalization.ValidationsLocalization.PersonalIdentity;
 using System;
+using System.Linq;
 
 namespace Almevo.DiabetesCare.Shell.Views.Validations
 {
@@ -70,8 +71,7 @@ namespace Almevo.DiabetesCare.Shell.Views.Validations
             string sourceToCheck = value as string;
             if (string.IsNullOrEmpty(sourceToCheck))
                 return ValidationResult.ValidResult;
-            int count = 0;
-            if (!int.TryParse(sourceToCheck, out count))
+            if (!sourceToCheck.All(c => c >= '0' && c <= '9'))
             {
                 return new ValidationResult(false,
                     this.Loc("TxtValidationFieldOnlyNumbers"));

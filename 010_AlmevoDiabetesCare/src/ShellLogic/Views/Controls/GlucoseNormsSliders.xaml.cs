@@ -101,13 +101,19 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Controls
                 badDecSep = ",";
             }
 
+            // A box being typed in, empty or half a number, leaves the sliders as they are.
+            decimal high, low;
+            if (!decimal.TryParse(this.HighLabel.Text.Replace(badDecSep, decSep), out high) ||
+                !decimal.TryParse(this.LowLabel.Text.Replace(badDecSep, decSep), out low))
+                return;
+
             var hValue =
                 double.Parse(MetricConversionsService.ConvertForStorage(
-                    decimal.Parse(this.HighLabel.Text.Replace(badDecSep, decSep)), Metrics.BloodGlucose).ToString());
+                    high, Metrics.BloodGlucose).ToString());
 
             var lowValue =
                 double.Parse(MetricConversionsService.ConvertForStorage(
-                    decimal.Parse(this.LowLabel.Text.Replace(badDecSep, decSep)), Metrics.BloodGlucose).ToString());
+                    low, Metrics.BloodGlucose).ToString());
 
             var lowNormalized = lowValue/SliderMaxValue;
             var highNormalized = hValue/SliderMaxValue;

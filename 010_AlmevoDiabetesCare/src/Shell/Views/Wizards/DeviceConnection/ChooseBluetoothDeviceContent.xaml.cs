@@ -16,15 +16,20 @@ namespace Almevo.DiabetesCare.Shell.Views.Wizards.DeviceConnection
         private string[] _res = new string[] {"ctA1","ctA2","ctA3","ctA4","ctA5","ctA6","ctA7","ctA8","ctA9","ctA10","ctA11","ctA12","ctA13","ctA14","ctA15"};
         private int _frame = 0;
         private Thread th;
+        private readonly ThreadStart _animate;
         private bool _loaded = false;
 
         public ChooseBluetoothDevicesContent()
         {
             InitializeComponent();
             Loaded += (s, a) => {
+                // Loaded comes again when the control is shown again; a thread that ended while it
+                // was hidden is replaced, and a running one is left alone.
+                if (th.IsAlive) return;
+                if (th.ThreadState != ThreadState.Unstarted) th = new Thread(_animate) { IsBackground = true };
                 th.Start();
             };
-            th = new System.Threading.Thread(() =>
+            _animate = () =>
              {
                  while (IsVisible)
                  {
@@ -37,7 +42,8 @@ namespace Almevo.DiabetesCare.Shell.Views.Wizards.DeviceConnection
                      }), DispatcherPriority.Send);
                      Thread.Sleep(1500);
                  }
-             });
+             };
+            th = new System.Threading.Thread(_animate);
             th.IsBackground = true;
         }
     }

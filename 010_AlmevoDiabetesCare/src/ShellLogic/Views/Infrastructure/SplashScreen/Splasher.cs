@@ -44,10 +44,10 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Infrastructure.SplashScreen
             {
                 mSplash.Close();
                 if(mSplash is IDisposable) (mSplash as IDisposable).Dispose();
-
-                // and start the app action.
-                startAppAction.Invoke();
             }
+
+            // and start the app action, with or without a splash.
+            startAppAction.Invoke();
         }
     }
 }
