@@ -91,6 +91,19 @@ namespace Almevo.DiabetesCare.Tests.Commons
                 File.Delete("activation.lic");
             }
         }
+
+        [Fact]
+        public void ServiceThreadIsInTheForegroundWhenAsked()
+        {
+            foreach (var background in new[] { false, true })
+            {
+                var done = new System.Threading.ManualResetEvent(false);
+                bool? wasBackground = null;
+                ServiceBroker.RunInThread("test", background, () => { wasBackground = System.Threading.Thread.CurrentThread.IsBackground; done.Set(); });
+                Assert.True(done.WaitOne(5000));
+                Assert.Equal(background, wasBackground);
+            }
+        }
     }
 
     public class HelpersTests
@@ -141,19 +154,6 @@ namespace Almevo.DiabetesCare.Tests.Commons
 
     public class EmailTests
     {
-        [Fact]
-        public void ServiceThreadIsInTheForegroundWhenAsked()
-        {
-            foreach (var background in new[] { false, true })
-            {
-                var done = new System.Threading.ManualResetEvent(false);
-                bool? wasBackground = null;
-                ServiceBroker.RunInThread("test", background, () => { wasBackground = System.Threading.Thread.CurrentThread.IsBackground; done.Set(); });
-                Assert.True(done.WaitOne(5000));
-                Assert.Equal(background, wasBackground);
-            }
-        }
-
         [Fact]
         public void ExceptionReportIsDelivered()
         {
