@@ -51,30 +51,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
 
                 var flags = GetFlags(afterMeal, beforeMeal, logbook, noMark, fasting);
 
-                if (!(showCL && showCTS && showCP && showOnyx))
-                {
-                    var disjunction = Restrictions.Disjunction();
-
-                    if (showOnyx)
-                        disjunction.Add(
-                            Restrictions.Or(
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.Onyx)),
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.OnyxH))
-                        ));
-
-                    if (showCL)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourLink)));
-
-                    if (showCP)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourPlus)));
-
-                    if (showCTS)
-                        disjunction.Add(Restrictions.Or(
-                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourTS)), 
-                            Restrictions.IsNull("DeviceSN")));
-
-                    criteria.Add(disjunction);
-                }
+                AddDevices(criteria, showCTS, showCL, showCP, showOnyx);
 
                 if (flags.Count != Enum.GetValues(typeof(SingleReadingFlags)).Length)
                     criteria.Add(AnyOfFlags(flags));
@@ -92,6 +69,36 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                     list.Add(reading);
                 return list;
             }
+        }
+
+        /// <summary>
+        /// Restricts the readings to the meters shown; readings without a serial number count as ContourTS
+        /// </summary>
+        private static void AddDevices(ICriteria criteria, bool showCTS, bool showCL, bool showCP, bool showOnyx)
+        {
+            if (showCL && showCTS && showCP && showOnyx) return;
+
+            var disjunction = Restrictions.Disjunction();
+
+            if (showOnyx)
+                disjunction.Add(
+                    Restrictions.Or(
+                        Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.Onyx)),
+                        Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.OnyxH))
+                ));
+
+            if (showCL)
+                disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourLink)));
+
+            if (showCP)
+                disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourPlus)));
+
+            if (showCTS)
+                disjunction.Add(Restrictions.Or(
+                    Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourTS)), 
+                    Restrictions.IsNull("DeviceSN")));
+
+            criteria.Add(disjunction);
         }
 
         /// <summary>
@@ -129,29 +136,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
                 criteria.Add(AnyOfFlags(flags));
 
                 // Onyx readings have no flag here and always count.
-                if (!(showCL && showCTS && showCP))
-                {
-                    var disjunction = Restrictions.Disjunction();
-
-                    disjunction.Add(
-                        Restrictions.Or(
-                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.Onyx)),
-                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.OnyxH))
-                    ));
-
-                    if (showCL)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourLink)));
-
-                    if (showCP)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourPlus)));
-
-                    if (showCTS)
-                        disjunction.Add(Restrictions.Or(
-                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourTS)), 
-                            Restrictions.IsNull("DeviceSN")));
-
-                    criteria.Add(disjunction);
-                }
+                AddDevices(criteria, showCTS, showCL, showCP, true);
 
                 if (visitsIds != null)
                 {
@@ -204,30 +189,7 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
 
                 var flags = GetFlags(afterMeal, beforeMeal, logbook, noMark, fasting);
 
-                if (!(showCL && showCTS && showCP && showOnyx))
-                {
-                    var disjunction = Restrictions.Disjunction();
-
-                    if (showOnyx)
-                        disjunction.Add(
-                            Restrictions.Or(
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.Onyx)),
-                                Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.OnyxH))
-                        ));
-
-                    if (showCL)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourLink)));
-
-                    if (showCP)
-                        disjunction.Add(Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourPlus)));
-
-                    if (showCTS)
-                        disjunction.Add(Restrictions.Or(
-                                            Restrictions.Like("DeviceSN", DeviceTypeHelper.ToSNPrefixWildcard(DeviceType.ContourTS)),
-                                            Restrictions.IsNull("DeviceSN")));
-
-                    criteria.Add(disjunction);
-                }
+                AddDevices(criteria, showCTS, showCL, showCP, showOnyx);
 
                 if (flags.Count != Enum.GetValues(typeof(SingleReadingFlags)).Length)
                     criteria.Add(AnyOfFlags(flags));
