@@ -159,12 +159,12 @@ namespace Almevo.DiabetesCare.Commons
 
         public IDictionary<DayIntervalViewModel, IEnumerable<SingleReading>> ForDay(SingleDayReadings day)
         {
-            var result = new Dictionary<DayIntervalViewModel, IEnumerable<SingleReading>>();
             lock (_sync)
             {
                 if (_cache.ContainsKey(day.Day))
                     return _cache[day.Day];
 
+                var result = new Dictionary<DayIntervalViewModel, IEnumerable<SingleReading>>();
                 foreach (var interval in _intervals.Values)
                 {
                     result.Add(new DayIntervalViewModel(interval), new List<SingleReading>());
@@ -180,9 +180,8 @@ namespace Almevo.DiabetesCare.Commons
                 }
 
                 _cache[day.Day] = result;
+                return result;
             }
-            
-            return result;
         }
 
         public void ClearCache()

@@ -105,7 +105,7 @@ namespace Almevo.DiabetesCare.Commons
             if (arrayIndex < 0) throw new ArgumentOutOfRangeException();
             lock (_sync)
             {
-                for (int i = 0; i < Count; i++) array[arrayIndex + i] = _readings.ElementAt(i).Value;
+                _readings.Values.CopyTo(array, arrayIndex);
             }
         }
 

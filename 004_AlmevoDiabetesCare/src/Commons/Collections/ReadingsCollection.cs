@@ -152,8 +152,7 @@ namespace Almevo.DiabetesCare.Commons.Collections
 
             lock (_sync)
             {
-                for (int c = 0; c < Count; c++)
-                    array[arrayIndex + c] = this[c];
+                _days.Values.CopyTo(array, arrayIndex);
             }
         }
 

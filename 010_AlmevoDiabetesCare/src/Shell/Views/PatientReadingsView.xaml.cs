@@ -33,25 +33,25 @@ namespace Almevo.DiabetesCare.Shell.Views
             // Loaded and each showing call this; the presenter's handler is added once.
             if (presenter != _subscribedPresenter)
             {
-            _subscribedPresenter = presenter;
-            presenter.PropertyChanged += (s, a) =>
-                                              {
-                                                  if (a.PropertyName.Equals("HighlightedReading"))
+                _subscribedPresenter = presenter;
+                presenter.PropertyChanged += (s, a) =>
                                                   {
-                                                      if (DaysList.IsMouseOver)
-                                                          return;
-                                                      for (int itemIndex = 0; itemIndex < DaysList.Items.Count; itemIndex++)
+                                                      if (a.PropertyName.Equals("HighlightedReading"))
                                                       {
-                                                          if (((KeyValuePair<SingleDayReadings, IDictionary<DomainModel.Intervals.PresentationModels.DayIntervalViewModel, IEnumerable<SingleReading>>>)
-                                                              DaysList.Items[itemIndex])
-                                                                  .Value.Any(v => v.Value.Any(it => it.Id == presenter.HighlightedReading)))
+                                                          if (DaysList.IsMouseOver)
+                                                              return;
+                                                          for (int itemIndex = 0; itemIndex < DaysList.Items.Count; itemIndex++)
                                                           {
-                                                              VirtualizedScrollIntoView(DaysList, itemIndex);
-                                                              break;
+                                                              if (((KeyValuePair<SingleDayReadings, IDictionary<DomainModel.Intervals.PresentationModels.DayIntervalViewModel, IEnumerable<SingleReading>>>)
+                                                                  DaysList.Items[itemIndex])
+                                                                      .Value.Any(v => v.Value.Any(it => it.Id == presenter.HighlightedReading)))
+                                                              {
+                                                                  VirtualizedScrollIntoView(DaysList, itemIndex);
+                                                                  break;
+                                                              }
                                                           }
                                                       }
-                                                  }
-                                              };
+                                                  };
             }
             ((Infrastructure.NormsConverter) Resources["normsConverter"]).High = presenter.HighValue;
             ((Infrastructure.NormsConverter) Resources["normsConverter"]).Low = presenter.LowValue;

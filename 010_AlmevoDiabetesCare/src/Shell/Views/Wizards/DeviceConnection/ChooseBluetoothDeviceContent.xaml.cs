@@ -23,10 +23,10 @@ namespace Almevo.DiabetesCare.Shell.Views.Wizards.DeviceConnection
         {
             InitializeComponent();
             Loaded += (s, a) => {
-                // Loaded comes again when the control is shown again; a thread that ended while it
-                // was hidden is replaced, and a running one is left alone.
-                if (th.IsAlive) return;
-                if (th.ThreadState != ThreadState.Unstarted) th = new Thread(_animate) { IsBackground = true };
+                // Loaded comes again when the control is shown again; the animation starts on a new
+                // thread unless the last one still runs.
+                if (th != null && th.IsAlive) return;
+                th = new Thread(_animate) { IsBackground = true };
                 th.Start();
             };
             _animate = () =>
@@ -43,8 +43,6 @@ namespace Almevo.DiabetesCare.Shell.Views.Wizards.DeviceConnection
                      Thread.Sleep(1500);
                  }
              };
-            th = new System.Threading.Thread(_animate);
-            th.IsBackground = true;
         }
     }
 }
