@@ -70,7 +70,7 @@ namespace Almevo.DiabetesCare.ShellHome.Help
             grayout.Width = _baseControl.ActualWidth;
             grayout.Height = _baseControl.ActualHeight;
 
-            grayout.Fill = new SolidColorBrush(System.Windows.Media.Color.FromArgb((byte) (255*_backgroundDarkness), (byte) 34, (byte) 34, (byte) 34));
+            grayout.Fill = new SolidColorBrush(System.Windows.Media.Color.FromArgb((byte) (255*_backgroundDarkness), 34, 34, 34));
 
             Rectangle background = new Rectangle();
             background.Width = _baseControl.ActualWidth;
@@ -121,7 +121,7 @@ namespace Almevo.DiabetesCare.ShellHome.Help
                 nextButton.Style = (Style)_baseControl.FindResource("BlueButton");
             nextButton.Foreground = new SolidColorBrush(Colors.White);
             nextButton.FontWeight = FontWeights.Bold;
-            nextButton.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 75, 141, 248)); ;
+            nextButton.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 75, 141, 248));
             nextButton.BorderBrush = new SolidColorBrush(Colors.White);
             nextButton.BorderThickness = new Thickness(1);
             nextButton.Padding = new Thickness(10, 5, 10, 5);
@@ -165,10 +165,10 @@ namespace Almevo.DiabetesCare.ShellHome.Help
             foreach (FrameworkElement fe in control)
             {
                 Point tran = fe.TranslatePoint(new Point(0, 0), _baseControl);
-                if (tran.X < x) x = (double)tran.X;
-                if (tran.Y < y) y = (double)tran.Y;
-                if (tran.X + fe.ActualWidth > x2) x2 = (double)(tran.X + fe.ActualWidth);
-                if (tran.Y + fe.ActualHeight > y2) y2 = (double)(tran.Y + fe.ActualHeight);
+                if (tran.X < x) x = tran.X;
+                if (tran.Y < y) y = tran.Y;
+                if (tran.X + fe.ActualWidth > x2) x2 = tran.X + fe.ActualWidth;
+                if (tran.Y + fe.ActualHeight > y2) y2 = tran.Y + fe.ActualHeight;
             }
 
             x -= padding;
@@ -208,8 +208,8 @@ namespace Almevo.DiabetesCare.ShellHome.Help
             {
                 Line l = CreateTipLine(tran.X, tran.X + control.ActualWidth, tran.Y - tip.TSpace, tran.Y - tip.TSpace);
                 Line l2 = CreateTipLine(tran.X + (tdistance * control.ActualWidth), tran.X + (tdistance * control.ActualWidth), l.Y1 - distance, l.Y2);
-                TextBlock tb = tip.TxtRelativeToTBodyPercDistance == 0 ? CreateTipMessage(header, message, tip.TextWidth ?? control.ActualWidth, l.X1, l2.Y1, 1, 0, (double) 0.0, 0, txtdistance) : 
-                    CreateTipMessage(header, message, tip.TextWidth ?? control.ActualWidth, l2.X1, l2.Y1, 1, 0, (double) 0.0, 0, txtdistance);
+                TextBlock tb = tip.TxtRelativeToTBodyPercDistance == 0 ? CreateTipMessage(header, message, tip.TextWidth ?? control.ActualWidth, l.X1, l2.Y1, 1, 0, 0.0, 0, txtdistance) : 
+                    CreateTipMessage(header, message, tip.TextWidth ?? control.ActualWidth, l2.X1, l2.Y1, 1, 0, 0.0, 0, txtdistance);
                 _target.Children.Add(l);
                 _target.Children.Add(l2);
                 _target.Children.Add(tb);
@@ -219,8 +219,8 @@ namespace Almevo.DiabetesCare.ShellHome.Help
             {
                 Line l = CreateTipLine(tran.X, tran.X + control.ActualWidth,  tran.Y + control.ActualHeight + tip.TSpace,  tran.Y + control.ActualHeight + tip.TSpace);
                 Line l2 = CreateTipLine(tran.X + (tdistance * control.ActualWidth), tran.X + (tdistance * control.ActualWidth), l.Y1 + distance, l.Y2);
-                TextBlock tb = tip.TxtRelativeToTBodyPercDistance == 0 ? CreateTipMessage(header, message, tip.TextWidth ?? control.ActualWidth, l.X1, l2.Y1, -1, 0, (double)0.0, 0, txtdistance) : 
-                    CreateTipMessage(header, message, tip.TextWidth ?? control.ActualWidth, l2.X1, l2.Y1, -1, 0, (double)0.0, 0, txtdistance);
+                TextBlock tb = tip.TxtRelativeToTBodyPercDistance == 0 ? CreateTipMessage(header, message, tip.TextWidth ?? control.ActualWidth, l.X1, l2.Y1, -1, 0, 0.0, 0, txtdistance) : 
+                    CreateTipMessage(header, message, tip.TextWidth ?? control.ActualWidth, l2.X1, l2.Y1, -1, 0, 0.0, 0, txtdistance);
                 _target.Children.Add(l);
                 _target.Children.Add(l2);
                 _target.Children.Add(tb);
@@ -268,12 +268,12 @@ namespace Almevo.DiabetesCare.ShellHome.Help
             tb.VerticalAlignment = VerticalAlignment.Top;
             tb.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
             if (modifier == 1)
-                tb.Margin = new Thickness(left + (tb.DesiredSize.Width + 10) * (double)leftModifier + (double)leftOffset - tb.DesiredSize.Width*txtdistance,
+                tb.Margin = new Thickness(left + (tb.DesiredSize.Width + 10) * leftModifier + leftOffset - tb.DesiredSize.Width*txtdistance,
                 top - (tb.DesiredSize.Height + 10) * modifier, 0, 0);
             else
             {
-                tb.Margin = new Thickness(left + (tb.DesiredSize.Width + 10) * (double)leftModifier + (double)leftOffset,
-                top + ((double)tb.DesiredSize.Height * topModifier) + 10, 0, 0);
+                tb.Margin = new Thickness(left + (tb.DesiredSize.Width + 10) * leftModifier + leftOffset,
+                top + (tb.DesiredSize.Height * topModifier) + 10, 0, 0);
             }
             return tb;
         }

@@ -36,14 +36,14 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             AddButton(LocalizedTechnicalTextsService.Loc(this, "txtBtnExportProfiles"), @"Media/exportProfile.png", Export,
                       HorizontalAlignment.Right, false, "btnExport");
             SetView(new HomeView(), View.ToolbarElements);
-            BindPatinets();
+            BindPatients();
         }
 
         public override void Refresh()
         {
             base.Refresh();
             if (_patientsRepository != null)
-                BindPatinets();
+                BindPatients();
         }
 
         public ICommand Help
@@ -58,15 +58,15 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                                                    if (children.Count > 1)
                                                    {
                                                        currentUserName = "item0";
-                                                       double screenWidht = Application.Current.MainWindow.ActualWidth;
-                                                       double width = screenWidht;
+                                                       double screenWidth = Application.Current.MainWindow.ActualWidth;
+                                                       double width = screenWidth;
 
                                                        foreach (Control child in children)
                                                        {
                                                            if (!(child is UserItem)) continue;
 
                                                            double x =
-                                                               Math.Abs(screenWidht/2 -
+                                                               Math.Abs(screenWidth/2 -
                                                                         child.TranslatePoint(
                                                                             new Point(0, 0),
                                                                             Application.Current.MainWindow).X);
@@ -143,7 +143,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                                                              ObjectFactory.GetInstance<IPatientRepository>().Delete(
                                                                  patientId);
 
-                                                             BindPatinets();
+                                                             BindPatients();
                                                          }
                                                      });
             }
@@ -167,7 +167,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
             }
         }
 
-        private void BindPatinets()
+        private void BindPatients()
         {
             WrapPanel patientsPanel = ((HomeView) View.Body).wpUsers;
             patientsPanel.Children.Clear();

@@ -47,13 +47,13 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                                                                   // is already on screen before the download begins.
                                                                   progressWindow.Loaded += ((sender, e) =>
                                                                                                 {
-                                                                                                    Action async =
+                                                                                                    Action applyUpdate =
                                                                                                         () => UpdateManager.Instance.ApplyUpdated();
                                                                                                     // The delegate's BeginInvoke runs ApplyUpdated on a
                                                                                                     // thread-pool thread. The progress window travels as
                                                                                                     // AsyncState so that UpdateCompleted can find it
                                                                                                     // there.
-                                                                                                    async.BeginInvoke(UpdateCompleted, progressWindow);
+                                                                                                    applyUpdate.BeginInvoke(UpdateCompleted, progressWindow);
                                                                                                 });
                                                                   // Window bindings resolve against this presenter, so
                                                                   // Progress updates reach the window.
@@ -118,7 +118,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters
                 // command's can-execute check is false when PostponeDays is 0.
                 return new Shell.Commands.DelegateCommand(() =>
                                                               {
-                                                                  UpdateManager.Instance.PosponeUpdate(_postponeDays);
+                                                                  UpdateManager.Instance.PostponeUpdate(_postponeDays);
                                                                   var home = new HomePresenter(ApplicationContext);
                                                                   ApplicationContext.ReplaceHomePresenter(home);
                                                                   ApplicationContext.Open(home);

@@ -24,20 +24,17 @@ namespace Almevo.DiabetesCare.ShellHome.Help.Entities
 
         protected HelpTip Tip(String message, HelpTipPosition position, String target)
         {
-            HelpTip tip = new HelpTip(message, position, target);
-            return tip;
+            return new HelpTip(message, position, target);
         }
 
         protected HelpTip Tip(String message, HelpTipPosition position, String target, int theight)
         {
-            HelpTip tip = new HelpTip(message, position, target, theight);
-            return tip;
+            return new HelpTip(message, position, target, theight);
         }
 
         protected HelpTip Tip(String message, HelpTipPosition position, String target, int theight, double tdistance)
         {
-            HelpTip tip = new HelpTip(message, position, target, theight, tdistance);
-            return tip;
+            return new HelpTip(message, position, target, theight, tdistance);
         }
 
         public void ShowHelp()

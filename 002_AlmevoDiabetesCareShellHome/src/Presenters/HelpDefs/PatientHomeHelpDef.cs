@@ -12,14 +12,14 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters.HelpDefs
         /// <summary>
         /// Constructor
         /// </summary>
-        public PatientHomeHelpDef(Action<int, string> obj, bool hasReadings) : base(obj, hasReadings)
+        public PatientHomeHelpDef(Action<int, string> showTab, bool hasReadings) : base(showTab, hasReadings)
         {
             Screen(LocalizedTechnicalTextsService.Loc(this, "txtHelpScreenDownloadResults")).Highlight("button1")
                 .SetHighlightPadding(5)
                 .PreAction(() =>
                     {
-                        obj.Invoke(1, "tabReadingsAndStaristics");
-                        obj.Invoke(3, "TrendChart");
+                        showTab.Invoke(1, "tabReadingsAndStaristics");
+                        showTab.Invoke(3, "TrendChart");
                     }).SetTips(Tip(LocalizedTechnicalTextsService.Loc(this, "txtHelpTipDownloadResults"),
                 HelpTipPosition.Top, "button1"));
 
@@ -27,7 +27,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters.HelpDefs
             {
                 Screen(LocalizedTechnicalTextsService.Loc(this, "txtHelpScreenMeasurmentsAndStatistics")).Highlight(
                     "tabReadings", "tabStatistics").SetHighlightPadding(5).PreAction(() =>
-                        obj.Invoke(2, "tabReadings")).SetTips(
+                        showTab.Invoke(2, "tabReadings")).SetTips(
                     Tip(LocalizedTechnicalTextsService.Loc(this, "txtHelpTipMeasurmentsAndStatistics"), HelpTipPosition.Top,
                         "tabReadings").SetTextWidth(240));
 
@@ -38,13 +38,13 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters.HelpDefs
 
                 Screen(LocalizedTechnicalTextsService.Loc(this, "txtHelpScreenMeasurmentsAndStatistics2")).Highlight(
                     "tabReadings", "tabStatistics").SetHighlightPadding(5).PreAction(() =>
-                        obj.Invoke(2, "tabStatistics")).SetTips(
+                        showTab.Invoke(2, "tabStatistics")).SetTips(
                     Tip(LocalizedTechnicalTextsService.Loc(this, "txtHelpTipMeasurmentsAndStatistics2"),
                         HelpTipPosition.Top,
                         "tabStatistics").SetTextWidth(240));
 
                 Screen(LocalizedTechnicalTextsService.Loc(this, "txtHelpScreenStatistics")).PreAction(() =>
-                    obj.Invoke(2, "tabStatistics")).Highlight(
+                    showTab.Invoke(2, "tabStatistics")).Highlight(
                     "spSatistics").SetHighlightPadding(5).SetTips(
                         Tip(LocalizedTechnicalTextsService.Loc(this, "txtHelpTipStatistics"),
                             HelpTipPosition.Right, "spSatistics"));
@@ -72,7 +72,7 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters.HelpDefs
 
             Screen(LocalizedTechnicalTextsService.Loc(this, "txtHelpScreenPersonalSettings")).Highlight(
                 "groupBox1", "groupBox2")
-                .SetHighlightPadding(5).PreAction(() => obj.Invoke(1, "tabPatientSettings")).SetTips(
+                .SetHighlightPadding(5).PreAction(() => showTab.Invoke(1, "tabPatientSettings")).SetTips(
                     Tip(LocalizedTechnicalTextsService.Loc(this, "txtHelpTipPersonalsettings"), HelpTipPosition.Top,
                         "groupBox1").SetTextWidth(250).SetTHeight(20)
                         .SetTDistance(0.5).SetTxtRelativeToTBodyLine(0.5));
@@ -98,12 +98,12 @@ namespace Almevo.DiabetesCare.ShellHome.Presenters.HelpDefs
 
             Screen(LocalizedTechnicalTextsService.Loc(this, "txtHelpScreenGlucometers")).Highlight("gbDevices")
                 .SetHighlightPadding(5).OffsetLeft(0).PreAction(() =>
-                        obj.Invoke(1, "tabDevices")).
+                        showTab.Invoke(1, "tabDevices")).
                         SetTips(Tip(
                             LocalizedTechnicalTextsService.Loc(this, "txtHelpTipGlucometers"), HelpTipPosition.Top,
                             "gbDevices", 50, 0.1).SetTxtRelativeToTBodyLine(0.5).SetTDistance(0.6)
                 ).PostAction(()=>
-                        obj.Invoke(1, "tabReadingsAndStaristics")); 
+                        showTab.Invoke(1, "tabReadingsAndStaristics")); 
                         
 
         }

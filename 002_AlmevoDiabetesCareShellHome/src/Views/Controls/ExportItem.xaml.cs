@@ -30,7 +30,7 @@ namespace Almevo.DiabetesCare.ShellHome.Views.Controls
 
         public object ExportUserClickParameter
         {
-            get { return (object)GetValue(ExportUserClickParameterProperty); }
+            get { return GetValue(ExportUserClickParameterProperty); }
             set { SetValue(ExportUserClickParameterProperty, value); }
         }
 

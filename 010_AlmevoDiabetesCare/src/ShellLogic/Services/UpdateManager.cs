@@ -128,7 +128,7 @@ namespace Almevo.DiabetesCare.ShellLogic.Services
         /// <summary>
         /// Offers the update again only after the interval
         /// </summary>
-        public void PosponeUpdate(TimeSpan interval)
+        public void PostponeUpdate(TimeSpan interval)
         {
             ObjectFactory.GetInstance<ISettingsRepository>().SetKey(PostponedUntilKey,
                 DateTime.Now.Add(interval).ToString("o", CultureInfo.InvariantCulture));
