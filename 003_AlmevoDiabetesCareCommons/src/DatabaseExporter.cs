@@ -230,8 +230,7 @@ namespace Almevo.DiabetesCare.Commons
 
             encryptedStream.FlushFinalBlock();
 
-            byte[] resultBytes = exportStream.ToArray();
-            return resultBytes;
+            return exportStream.ToArray();
         }
         private CryptoStream CreateEncryptedStream(MemoryStream exportStream)
         {
@@ -243,13 +242,10 @@ namespace Almevo.DiabetesCare.Commons
                 new PasswordDeriveBytes(this.Password,
                     Encoding.Unicode.GetBytes("exports.vendor.example"));
             byte[] IV = new byte[] { 27, 9, 45, 27, 00, 0072, 171, 54 };
-            CryptoStream encryptedXMLstream =
-                new CryptoStream(exportStream,
+            return new CryptoStream(exportStream,
                     cryptographic.CreateEncryptor(
                         pdb.CryptDeriveKey("TripleDES", "SHA1", 192, IV),
                         IV), CryptoStreamMode.Write);
-
-            return encryptedXMLstream;
         }
     }
 }

@@ -497,7 +497,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.ContourTS
                 if (string.Equals(chunks[4], "mmol/L^P", StringComparison.Ordinal))
                 {
                     reading.OriginalValue = decimal.Parse(chunks[3], CultureInfo.InvariantCulture);
-                    mgdlValue = (decimal) MetricConversionsService.Convert(reading.OriginalValue, Metrics.BloodGlucose, Units.MG_DL);
+                    mgdlValue = MetricConversionsService.Convert(reading.OriginalValue, Metrics.BloodGlucose, Units.MG_DL);
                     reading.Value = mgdlValue;
                     reading.OldValue = (int) mgdlValue;
                 }

@@ -51,7 +51,7 @@ namespace Almevo.DiabetesCare.Commons.DeviceDriver.Bayer.Onyx
             if (string.Equals(chunks[4], "mmol/L^P", StringComparison.Ordinal))
             {
                 reading.OriginalValue = decimal.Parse(chunks[3], CultureInfo.InvariantCulture);
-                var converted = (decimal)MetricConversionsService.Convert(reading.OriginalValue, Metrics.BloodGlucose, Units.MG_DL);
+                var converted = MetricConversionsService.Convert(reading.OriginalValue, Metrics.BloodGlucose, Units.MG_DL);
                 reading.Value = converted;
                 reading.OldValue = (int)converted;
             }
