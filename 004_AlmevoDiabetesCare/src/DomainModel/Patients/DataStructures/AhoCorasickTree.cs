@@ -53,13 +53,13 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
                 // The root lists every patient, which is what an empty query in FindAll returns.
                 _root.AddResult(keyword);
 
-                var sb = _root;
-                string str = keyword.FirstName.ToLower();
-                for (int p = 0; p < str.Length; p++)
+                var firstNameNode = _root;
+                string firstName = keyword.FirstName.ToLower();
+                for (int p = 0; p < firstName.Length; p++)
                 {
-                    char c = str[p];
+                    char c = firstName[p];
                     TreeNode child = null;
-                    foreach (TreeNode tn in sb.Transitions)
+                    foreach (TreeNode tn in firstNameNode.Transitions)
                         if (tn.Char == c)
                         {
                             child = tn;
@@ -69,22 +69,22 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
                     // prefix: Ala and Alan share the nodes a, l and a, and Alan adds only n.
                     if (child == null)
                     {
-                        child = new TreeNode(sb, c);
-                        sb.AddTransition(child);
+                        child = new TreeNode(firstNameNode, c);
+                        firstNameNode.AddTransition(child);
                     }
-                    sb = child;
+                    firstNameNode = child;
                     // AddResult skips a patient already present, so a patient whose first and last
                     // names share a prefix appears once per node.
-                    sb.AddResult(keyword);
+                    firstNameNode.AddResult(keyword);
                 }
 
-                var eb = _root;
-                string sr = keyword.LastName.ToLower();
-                for (int p = 0; p < sr.Length; p++)
+                var lastNameNode = _root;
+                string lastName = keyword.LastName.ToLower();
+                for (int p = 0; p < lastName.Length; p++)
                 {
-                    char c = sr[p];
+                    char c = lastName[p];
                     TreeNode child = null;
-                    foreach (TreeNode tn in eb.Transitions)
+                    foreach (TreeNode tn in lastNameNode.Transitions)
                         if (tn.Char == c)
                         {
                             child = tn;
@@ -92,11 +92,11 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
                         }
                     if (child == null)
                     {
-                        child = new TreeNode(eb, c);
-                        eb.AddTransition(child);
+                        child = new TreeNode(lastNameNode, c);
+                        lastNameNode.AddTransition(child);
                     }
-                    eb = child;
-                    eb.AddResult(keyword);
+                    lastNameNode = child;
+                    lastNameNode.AddResult(keyword);
                 }
 
             }
@@ -150,7 +150,7 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
             private readonly char _char;
             private readonly TreeNode _parent;
             private readonly IList<PatientSummary> _results;
-            private readonly List<TreeNode> _transisions;
+            private readonly List<TreeNode> _transitions;
             private readonly CharHashTable _transHash;
 
             public char Char
@@ -167,7 +167,7 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
             public IEnumerable<TreeNode> Transitions
             {
                 // Returns a copy, so callers iterating it cannot disturb the node's own list.
-                get { return _transisions.ToArray(); }
+                get { return _transitions.ToArray(); }
             }
 
             public IList<PatientSummary> Results
@@ -180,7 +180,7 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
                 _char = c;
                 _parent = parent;
                 _results = new List<PatientSummary>();
-                _transisions = new List<TreeNode>();
+                _transitions = new List<TreeNode>();
                 _transHash = new CharHashTable();
             }
 
@@ -193,7 +193,7 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
             public void AddTransition(TreeNode node)
             {
                 _transHash.Add(node.Char, node);
-                _transisions.Add(node);
+                _transitions.Add(node);
             }
 
             public TreeNode GetTransition(char c)
@@ -258,11 +258,11 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
                     }
                     else
                     {
-                        var chi = new HashItem[_items[index].Length + 1];
-                        _items[index].CopyTo(chi, 0);
-                        chi[_items[index].Length] = newHi;
+                        var grown = new HashItem[_items[index].Length + 1];
+                        _items[index].CopyTo(grown, 0);
+                        grown[_items[index].Length] = newHi;
 
-                        _items[index] = chi;
+                        _items[index] = grown;
                     }
 
                     _count++;
@@ -298,9 +298,9 @@ namespace Almevo.DiabetesCare.DomainModel.Patients.DataStructures
 
             while (pos < text.Length)
             {
-                TreeNode temp = parent.GetTransition(text[pos]);
-                if (temp == null) return result;
-                parent = temp;
+                TreeNode next = parent.GetTransition(text[pos]);
+                if (next == null) return result;
+                parent = next;
 
                 if (pos == text.Length - 1)
                     result.AddRange(parent.Results);
