@@ -5,8 +5,8 @@ using Almevo.DiabetesCare.DomainModel.Archival.v11.Entities;
 namespace Almevo.DiabetesCare.DomainModel.Archival.v11
 {
     /// <summary>
-    /// Obiekt ³¹czony s³u¿¹cy do zapisywania i odczytywania
-    /// danych o bazie danych w celu przej¶cia do nowej.
+    /// Obiekt łączony służący do zapisywania i odczytywania
+    /// danych o bazie danych w celu przejścia do nowej.
     /// </summary>
     [Serializable]
     public class DatabaseMobilityObject

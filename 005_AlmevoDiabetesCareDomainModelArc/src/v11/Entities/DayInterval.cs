@@ -8,10 +8,10 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         TimeSpan _end;
 
         /// <summary>
-        /// Tworzy interwa³ pory dnia.
+        /// Tworzy interwał pory dnia.
         /// </summary>
-        /// <param name="name">Nazwa porz¹dkowa pory dnia.</param>
-        /// <param name="start">Pocz¹tek.</param>
+        /// <param name="name">Nazwa porządkowa pory dnia.</param>
+        /// <param name="start">Początek.</param>
         /// <param name="end">Koniec.</param>
         public DayInterval(string name, TimeSpan start, TimeSpan end)
         {
@@ -21,14 +21,14 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         }
 
         /// <summary>
-        /// Tworzy interwa³ pory dnia. W celu prawid³owego dzia³ania nale¿y ustawiæ pozosta³e w³aœciwoœci.
+        /// Tworzy interwał pory dnia. W celu prawidłowego działania należy ustawić pozostałe właściwości.
         /// </summary>
         public DayInterval()
         {
         }
 
         /// <summary>
-        /// Identyfikator przedzia³u.
+        /// Identyfikator przedziału.
         /// </summary>
         protected virtual Guid Id { get; set; }
 
@@ -38,12 +38,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual Guid PatientId { get; set; }
 
         /// <summary>
-        /// Nazwa przedzia³u czasowego.
+        /// Nazwa przedziału czasowego.
         /// </summary>
         public virtual string Name { get; set; }
 
         /// <summary>
-        /// Pocz¹tek przedzia³u czasowego.
+        /// Początek przedziału czasowego.
         /// </summary>
         public virtual TimeSpan Start
         {
@@ -52,7 +52,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         }
 
         /// <summary>
-        /// Koniec przedzia³u czasowego.
+        /// Koniec przedziału czasowego.
         /// </summary>
         public virtual TimeSpan End
         {

@@ -14,12 +14,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual Guid Id { get; set; }
 
         /// <summary>
-        /// Imiê.
+        /// Imię.
         /// </summary>
         public virtual string FirstName { get; set; }
 
         /// <summary>
-        /// Drugie imiê.
+        /// Drugie imię.
         /// </summary>
         public virtual string MiddleName { get; set; }
 
@@ -79,12 +79,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string ZipCode { get; set; }
 
         /// <summary>
-        /// Nazwa u¿ytkownika Health Sync.
+        /// Nazwa użytkownika Health Sync.
         /// </summary>
         public virtual string HealthsyncId { get; set; }
 
         /// <summary>
-        /// S³owo kluczem u¿ytkownika Health Sync.
+        /// Słowo kluczem użytkownika Health Sync.
         /// </summary>
         public virtual string HealthsyncKey { get; set; }
 
@@ -99,7 +99,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string CellNumber { get; set; }
 
         /// <summary>
-        /// Leczenie insulin¹?
+        /// Leczenie insuliną?
         /// </summary>
         public virtual bool InsulinTherapy { get; set; }
 
@@ -114,7 +114,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string HeartProblems { get; set; }
 
         /// <summary>
-        /// Data wyst¹pienia (zauwa¿enia) problemów z sercem.
+        /// Data wystąpienia (zauważenia) problemów z sercem.
         /// </summary>
         public virtual DateTime? HeartProblemsSince { get; set; }
     
@@ -129,12 +129,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual DateTime? SeightProblemsSince { get; set; }
 
         /// <summary>
-        /// Stosowane insuliny (jeœli jakieœ stosuje).
+        /// Stosowane insuliny (jeśli jakieś stosuje).
         /// </summary>
         public virtual string Insulin { get; set; }
 
         /// <summary>
-        /// Stosowane leki (jeœli jakieœ stosuje).
+        /// Stosowane leki (jeśli jakieś stosuje).
         /// </summary>
         public virtual string OtherDrugs { get; set; }
 
@@ -185,17 +185,17 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
 
         
         /// <summary>
-        /// Bia³komocz.
+        /// Białkomocz.
         /// </summary>
         public virtual string Proteinuria { get; set; }
 
         /// <summary>
-        /// Obni¿enie ERBF.
+        /// Obniżenie ERBF.
         /// </summary>
         public virtual string ERBF { get; set; }
 
         /// <summary>
-        /// Wartoœæ ERBF.
+        /// Wartość ERBF.
         /// </summary>
         public virtual string ERBFValue { get; set; }
 
@@ -230,42 +230,42 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual DateTime? Hipoglikemia2  { get; set; }
 
         /// <summary>
-        /// Czy w ogóle wyst¹pi³y jakieœ kwasice.
+        /// Czy w ogóle wystąpiły jakieś kwasice.
         /// </summary>
         public virtual bool HasKwasica { get; set; }
 
         /// <summary>
-        /// Czy w ogóle wyst¹pi³y jakieœ hipoglikemie.
+        /// Czy w ogóle wystąpiły jakieś hipoglikemie.
         /// </summary>
         public virtual bool HasHipoglikemia { get; set; }
 
         /// <summary>
-        /// Czy w ogóle wyst¹pi³y jakieœ kwasice.
+        /// Czy w ogóle wystąpiły jakieś kwasice.
         /// </summary>
         public virtual bool HasKwasica2 { get; set; }
 
         /// <summary>
-        /// Czy w ogóle wyst¹pi³y jakieœ hipoglikemie.
+        /// Czy w ogóle wystąpiły jakieś hipoglikemie.
         /// </summary>
         public virtual bool HasHipoglikemia2 { get; set; }
 
         /// <summary>
-        /// Zespó³ wieñcowy.
+        /// Zespół wieńcowy.
         /// </summary>
         public virtual bool ZespolWiencowy { get; set; }
 
         /// <summary>
-        /// Zespó³ wieñcowy - od czasu.
+        /// Zespół wieńcowy - od czasu.
         /// </summary>
         public virtual DateTime? ZespolWiencowySince { get; set; }
 
         /// <summary>
-        /// Niedokrwienie masyœnie miêœnia sercowego.
+        /// Niedokrwienie masyśnie mięśnia sercowego.
         /// </summary>
         public virtual bool NiedokrwienieSerca { get; set; }
 
         /// <summary>
-        /// Niedokrwienie masyœnie miêœnia sercowego - przyjmowane leki.
+        /// Niedokrwienie masyśnie mięśnia sercowego - przyjmowane leki.
         /// </summary>
         public virtual string NiedokrwienieSercaDrugs { get; set; }
 
@@ -280,12 +280,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string UdarYear { get; set; }
 
         /// <summary>
-        /// Choroba naczyniowa koñczyn dolnych.
+        /// Choroba naczyniowa kończyn dolnych.
         /// </summary>
         public virtual bool ChorobaNaczyniowaKonczyndolnych { get; set; }
     
         /// <summary>
-        /// Choroby serca i naczyñ - inne.
+        /// Choroby serca i naczyń - inne.
         /// </summary>
         public virtual string SercoweInne { get; set; }
 
@@ -305,12 +305,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual bool HasAlbuminuria { get; set; }
 
         /// <summary>
-        /// Albunuria - wartoœc.
+        /// Albunuria - wartośc.
         /// </summary>
         public virtual string AlbuminuriaValue { get; set; }
 
         /// <summary>
-        /// Albunuria - wartoœc - jednostka.
+        /// Albunuria - wartośc - jednostka.
         /// </summary>
         public virtual string AlbuminuriaUnit { get; set; }
 
@@ -320,12 +320,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual bool AlbuminaKreatynina { get; set; }
 
         /// <summary>
-        /// Wartoœæ stosunku albuminy do kreatyniny.
+        /// Wartość stosunku albuminy do kreatyniny.
         /// </summary>
         public virtual string AlbuminaKreatyninaValue { get; set; }
 
         /// <summary>
-        /// Wartoœæ stosunku albuminy do kreatyniny - jednostki.
+        /// Wartość stosunku albuminy do kreatyniny - jednostki.
         /// </summary>
         public virtual string AlbuminaKreatyninaUnit { get; set; }
 
@@ -340,12 +340,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string MDRD { get; set; }
 
         /// <summary>
-        /// Wyst¹pi³a neuropatia.
+        /// Wystąpiła neuropatia.
         /// </summary>
         public virtual bool HasNeuropatia { get; set; }
 
         /// <summary>
-        /// Czy istniej¹ objawy neuropati czuciowo-ruchowej.
+        /// Czy istnieją objawy neuropati czuciowo-ruchowej.
         /// </summary>
         public virtual bool HasCzuciowoRochowa { get; set; }
 
@@ -360,7 +360,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string CzuciowoRuchowaDesc { get; set; }
 
         /// <summary>
-        /// Czy istniej¹ objawy neuropati autonomicznej.
+        /// Czy istnieją objawy neuropati autonomicznej.
         /// </summary>        
         public virtual bool HasAutonomiczna { get; set; }
 
@@ -375,7 +375,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string AutonomicznaDesc { get; set; }
 
         /// <summary>
-        /// Czy istniej¹ objawy neuropati ostrej paraliz.
+        /// Czy istnieją objawy neuropati ostrej paraliz.
         /// </summary>
         public virtual bool HasOstrejCzuciowej { get; set; }
 
@@ -390,7 +390,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string OstrejCzuciowejDesc { get; set; }
 
         /// <summary>
-        /// Paraliz lub niedow³ady nn.czaszkowych.
+        /// Paraliz lub niedowłady nn.czaszkowych.
         /// </summary>
         public virtual bool HasNerwowCzaszkowych { get; set; }
 
@@ -405,7 +405,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string NerwowCzaszkowychDesc { get; set; }
 
         /// <summary>
-        /// Istniej¹ objawy neuropatii czuciowo-ruchowej nn.rdz.
+        /// Istnieją objawy neuropatii czuciowo-ruchowej nn.rdz.
         /// </summary>
         public virtual bool HasNerwowRdeniowych { get; set; }
 
@@ -420,7 +420,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string NerwowRdeniowychDesc { get; set; }
 
         /// <summary>
-        /// Istniej¹ objawy neuropatia ogniskowa nn. obwodowych.
+        /// Istnieją objawy neuropatia ogniskowa nn. obwodowych.
         /// </summary>
         public virtual bool HasOgniskowe { get; set; }
 
@@ -435,7 +435,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string OgniskoweDesc { get; set; }
 
         /// <summary>
-        /// Wyst¹pi³ proksymalna neurop. ruch.-czuc..
+        /// Wystąpił proksymalna neurop. ruch.-czuc..
         /// </summary>
         public virtual bool HasProksymalna { get; set; }
 
@@ -450,7 +450,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string ProksymalnaDesc { get; set; }
 
         /// <summary>
-        /// Wyst¹pi³a polineuropatia.
+        /// Wystąpiła polineuropatia.
         /// </summary>
         public virtual bool HasPolineuropatia { get; set; }
 
@@ -465,42 +465,42 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string PolineuropatiaDesc { get; set; }
 
         /// <summary>
-        /// Obecny stan zapalny miêœni.
+        /// Obecny stan zapalny mięśni.
         /// </summary>
         public virtual bool ObecnyStanZapalny { get; set; }
 
         /// <summary>
-        /// Miêœnie - od.
+        /// Mięśnie - od.
         /// </summary>
         public virtual DateTime? ObecnyStanZapalnyFrom { get; set; }
 
         /// <summary>
-        /// Miêœnie - do.
+        /// Mięśnie - do.
         /// </summary>
         public virtual DateTime? ObecnyStanZapalnyTo { get; set; }
 
         /// <summary>
-        /// Miêœnie - opis.
+        /// Mięśnie - opis.
         /// </summary>
         public virtual string ObecnyStanZapalnySummary { get; set; }
 
         /// <summary>
-        /// Czy by³y zmiany ropne.
+        /// Czy były zmiany ropne.
         /// </summary>
         public virtual bool Ropien { get; set; }
 
         /// <summary>
-        /// Ropieñ - od.
+        /// Ropień - od.
         /// </summary>
         public virtual DateTime? RopienFrom { get; set; }
 
         /// <summary>
-        /// Ropieñ - do.
+        /// Ropień - do.
         /// </summary>
         public virtual DateTime? RopienTo { get; set; }
 
         /// <summary>
-        /// Ropieñ - opis.
+        /// Ropień - opis.
         /// </summary>
         public virtual string RopienSummary { get; set; }
 
@@ -626,7 +626,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string CiazeCount { get; set; }
 
         /// <summary>
-        /// Suple i witaminy stosowane czêsto.
+        /// Suple i witaminy stosowane często.
         /// </summary>
         public virtual string InneLekiChoroby { get; set; }
 
@@ -636,7 +636,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual bool NigdyNiePalil { get; set; }
 
         /// <summary>
-        /// Wczeœniej nie pali³.
+        /// Wcześniej nie palił.
         /// </summary>
         public virtual bool NiePali { get; set; }
 
@@ -646,12 +646,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual bool Pali { get; set; }
 
         /// <summary>
-        /// Wczeœniej nie pali³ od.
+        /// Wcześniej nie palił od.
         /// </summary>
         public virtual DateTime? NiePaliOd { get; set; }
 
         /// <summary>
-        /// Wczeœniej nie pali³ do.
+        /// Wcześniej nie palił do.
         /// </summary>
         public virtual DateTime? NiePaliDo { get; set; }
 
@@ -671,7 +671,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string PrzebyteZabiegi { get; set; }
 
         /// <summary>
-        /// Nadciœnienie têtnicze.
+        /// Nadciśnienie tętnicze.
         /// </summary>
         public virtual string NadcisnienieTetnicze { get; set; }
     }

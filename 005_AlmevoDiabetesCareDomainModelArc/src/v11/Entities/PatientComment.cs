@@ -24,7 +24,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual DateTime Timestamp { get; set; }
 
         /// <summary>
-        /// Tre¶æ komentarza.
+        /// Treść komentarza.
         /// </summary>
         public virtual string CommentBody { get; set; }
 
@@ -34,12 +34,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string BodyWeight { get; set; }
 
         /// <summary>
-        /// Ciœnienie tetnicze pierwsze.
+        /// Ciśnienie tetnicze pierwsze.
         /// </summary>
         public virtual string BloodPressure1 { get; set; }
 
         /// <summary>
-        /// Ciœnienie tetnicze rozk³ad.
+        /// Ciśnienie tetnicze rozkład.
         /// </summary>
         public virtual string BloodPressure2 { get; set; }
 
@@ -74,7 +74,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string MDRD { get; set; }
 
         /// <summary>
-        /// Stê¿enie chlstero³u ca³kowitego.
+        /// Stężenie chlsterołu całkowitego.
         /// </summary>
         public virtual string Cholesterol { get; set; }
 
@@ -89,7 +89,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string LDL { get; set; }
 
         /// <summary>
-        /// Stê¿enie triglicerydów.
+        /// Stężenie triglicerydów.
         /// </summary>
         public virtual string Triglicerydy { get; set; }
 
@@ -104,7 +104,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v11.Entities
         public virtual string Potas { get; set; }
 
         /// <summary>
-        /// W¹pñ.
+        /// Wąpń.
         /// </summary>
         public virtual string Wapn { get; set; }
 

@@ -24,7 +24,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         public virtual DateTime Timestamp { get; set; }
 
         /// <summary>
-        /// Tre¶æ komentarza.
+        /// Treść komentarza.
         /// </summary>
         public virtual string CommentBody { get; set; }
 
@@ -39,12 +39,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         public virtual string BodyWeight { get; set; }
 
         /// <summary>
-        /// Ciœnienie t.
+        /// Ciśnienie t.
         /// </summary>
         public virtual string BloodPressure1 { get; set; }
 
         /// <summary>
-        /// Ciœnienie rozk.
+        /// Ciśnienie rozk.
         /// </summary>
         public virtual string BloodPressure2 { get; set; }
 
@@ -109,7 +109,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         public virtual string Potas { get; set; }
 
         /// <summary>
-        /// W¹p¿.
+        /// Wąpż.
         /// </summary>
         public virtual string Wapn { get; set; }
 

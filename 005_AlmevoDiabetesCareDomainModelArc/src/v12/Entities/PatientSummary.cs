@@ -3,8 +3,8 @@ using System;
 namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
 {
     /// <summary>
-    /// Przygl¹d pacjentów, jako kopia pacjentów POMINAJ¥CA rekordy usuniête,
-    /// ale dodaje je¿eli rekord jest nowy i jeszcze nie istnieje.
+    /// Przygląd pacjentów, jako kopia pacjentów POMINAJĄCA rekordy usunięte,
+    /// ale dodaje jeżeli rekord jest nowy i jeszcze nie istnieje.
     /// </summary>
     public class PatientSummary
     {
@@ -14,12 +14,12 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         public virtual Guid Id { get; set; }
 
         /// <summary>
-        /// Imiê.
+        /// Imię.
         /// </summary>
         public virtual string FirstName { get; set; }
 
         /// <summary>
-        /// Imiê œrodkowe.
+        /// Imię środkowe.
         /// </summary>
         public virtual string MiddleName { get; set; }
 
@@ -54,7 +54,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         public virtual string Type { get; set; }
 
         /// <summary>
-        /// Nazwa u¿ytkownika Health Sync.
+        /// Nazwa użytkownika Health Sync.
         /// </summary>
         public virtual string HealthsyncId { get; set; }
     }

@@ -1,7 +1,7 @@
 namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
 {
     /// <summary>
-    /// Zapisane werstje warto¶ci opcji.
+    /// Zapisane werstje wartości opcji.
     /// </summary>
     public class SettingValue
     {
@@ -11,7 +11,7 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         public virtual string Key { get; set; }
 
         /// <summary>
-        /// Warto¼æ.
+        /// Wartoźć.
         /// </summary>
         public virtual string Value { get; set; }
     }

@@ -1,16 +1,16 @@
 namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
 {
     /// <summary>
-    /// P³eæ pacjenta.
+    /// Płeć pacjenta.
     /// </summary>
     public enum Sex
     {
         /// <summary>
-        /// Nieokreœlona.
+        /// Nieokreślona.
         /// </summary>
         None,
         /// <summary>
-        /// M and amp; #281; ¿czyzna.
+        /// Mężczyzna.
         /// </summary>
         Male,
         /// <summary>

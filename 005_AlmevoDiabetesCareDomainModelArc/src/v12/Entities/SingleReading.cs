@@ -14,10 +14,10 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
 		DeviceType _deviceType;
 
         /// <summary>
-        /// Tworzy nowy odczyt pochodz¹cy od pacjenta.
+        /// Tworzy nowy odczyt pochodzący od pacjenta.
         /// </summary>
         /// <param name="timestamp">Chwila odczytu.</param>
-        /// <param name="value">Wartoœæ odczytu.</param>
+        /// <param name="value">Wartość odczytu.</param>
         /// <param name="flags">Status odczytu dodany przez pacjenta.</param>
         /// <param name="deviceSN">Numer seryjny glukomierza</param>
         public SingleReading(DateTime timestamp, int value, SingleReadingFlags flags, string deviceSN)
@@ -29,17 +29,17 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         }
 
         /// <summary>
-        /// Tworzy nowy odczyt pochodz¹cy od pacjenta.
+        /// Tworzy nowy odczyt pochodzący od pacjenta.
         /// </summary>
         /// <param name="timestamp">Chwila odczytu.</param>
-        /// <param name="value">Wartoœæ odczytu.</param>
+        /// <param name="value">Wartość odczytu.</param>
         public SingleReading(DateTime timestamp, int value) : this(timestamp, value, SingleReadingFlags.None, null)
         {
 
         }
     
         /// <summary>
-        /// Tworzy nowy odczyt pacjenta. W celu prawid³owego dzia³ania nale¿y ustawiæ identyfikator pacjenta.
+        /// Tworzy nowy odczyt pacjenta. W celu prawidłowego działania należy ustawić identyfikator pacjenta.
         /// </summary>
         public SingleReading()
         {
@@ -52,14 +52,14 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         protected virtual Guid Id { get; set; }
 
         /// <summary>
-        /// W³aœciciel odczytu.
+        /// Właściciel odczytu.
         /// </summary>
         public virtual Guid PatientId { get; set; }
 
         /// <summary>
-        /// Wartoœæ odczytu.
+        /// Wartość odczytu.
         /// </summary>
-        /// <exception cref="ArgumentOutOfRangeException">Wartoœæ jest ujemna.</exception>
+        /// <exception cref="ArgumentOutOfRangeException">Wartość jest ujemna.</exception>
         public virtual int Value 
         { 
             get { return _value; } 
@@ -79,11 +79,11 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
             get
             { 
                                
-                // Jeli DeviceSN jest null lub pusty to oznacza to, ¿e jest to odczyt wprowadzony
-                // rêcznie albo such¹ nitk¹ - TS albo z logbooka.
+                // Jeli DeviceSN jest null lub pusty to oznacza to, że jest to odczyt wprowadzony
+                // ręcznie albo suchą nitką - TS albo z logbooka.
                 if (string.IsNullOrEmpty(DeviceSN) || DeviceSN.StartsWith("1799"))
                     return DeviceType.ContourTS;
-                // Jeœli DeviceSN zaczyna siê od 7778 to jest to Contour Link.
+                // Jeśli DeviceSN zaczyna się od 7778 to jest to Contour Link.
                 else if (DeviceSN.StartsWith("7778"))
                     return DeviceType.ContourLink;             
                 else  return DeviceType.None;
@@ -105,13 +105,13 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         /// <summary>
         /// Rewizja odczytu. 
         /// </summary>
-        /// <value>Jeœli null, odczyt nale¿y wys³aæ.</value>
+        /// <value>Jeśli null, odczyt należy wysłać.</value>
         public virtual int? Revision { get; set; }
         
         /// <summary>
-        /// Znaczniki pomiaru. Na star¹ wersje bazy danych nie ma tego znajdowaækolumny w bazie danych.
+        /// Znaczniki pomiaru. Na starą wersje bazy danych nie ma tego znajdowaćkolumny w bazie danych.
         /// </summary>
-        /// <exception cref="ArgumentException">Odczyt nie mo¿e byæ PreMeal i PostMeal w tym samym czasie.</exception>
+        /// <exception cref="ArgumentException">Odczyt nie może być PreMeal i PostMeal w tym samym czasie.</exception>
         public virtual SingleReadingFlags Flags 
         { 
             get
@@ -128,10 +128,10 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         }	
 		
         /// <summary>
-        /// Porównuje dwa odczyty wed³ug wartoœci, czasu i flag (identyfikator i rewizje nie s¹ porównywane).
+        /// Porównuje dwa odczyty według wartości, czasu i flag (identyfikator i rewizje nie są porównywane).
         /// </summary>
         /// <param name="obj">Obiekt do porównania.</param>
-        /// <returns>True, jeœli odczyty s¹ równe wed³ug pytania powy¿ej.</returns>
+        /// <returns>True, jeśli odczyty są równe według pytania powyżej.</returns>
         public override bool Equals(object obj)
         {
             if (obj == null || GetType() != obj.GetType())
@@ -150,11 +150,11 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         }
 
         /// <summary>
-        /// Sprawdza, czy dwa odczyty s¹ równe wed³ug pytania powy¿ej.
+        /// Sprawdza, czy dwa odczyty są równe według pytania powyżej.
         /// </summary>
         /// <param name="a">Pierwszy odczyt lub null.</param>
         /// <param name="b">Drugi odczyt lub null.</param>
-        /// <returns>True, jeœli odczyty s¹ oba nullem albo oba s¹ równe wed³ug pytania powy¿ej.</returns>
+        /// <returns>True, jeśli odczyty są oba nullem albo oba są równe według pytania powyżej.</returns>
         public static bool operator ==(SingleReading a, SingleReading b)
         {
             if ((Object)a == null ^ (Object)b == null)
@@ -166,11 +166,11 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         }
 
         /// <summary>
-        /// Sprawdza, czy dwa odczyty s¹ ró¿ne wed³ug pytania powy¿ej.
+        /// Sprawdza, czy dwa odczyty są różne według pytania powyżej.
         /// </summary>
         /// <param name="a">Pierwszy odczyt lub null.</param>
         /// <param name="b">Drugi odczyt lub null.</param>
-        /// <returns>True, jeœli odczyty nie s¹ równe (XOR wzglêdem operatora ==).</returns>
+        /// <returns>True, jeśli odczyty nie są równe (XOR względem operatora ==).</returns>
         public static bool operator !=(SingleReading a, SingleReading b)
         {
             if ((Object)a == null ^ (Object)b == null)

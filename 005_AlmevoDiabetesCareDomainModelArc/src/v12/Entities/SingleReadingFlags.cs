@@ -13,11 +13,11 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         /// </summary>
         None = 0,
         /// <summary>
-        /// Przed po³¹czonym posi³kiem.
+        /// Przed połączonym posiłkiem.
         /// </summary>
         PreMeal = 2,
         /// <summary>
-        /// Po po³¹czonym posi³ku.
+        /// Po połączonym posiłku.
         /// </summary>
         PostMeal = 4,
 		/// <summary>

@@ -3,7 +3,7 @@ using System;
 namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
 {
     /// <summary>
-    /// Normy wartoœci odczytów.
+    /// Normy wartości odczytów.
     /// </summary>
     public class ValuesNorm
     {
@@ -11,9 +11,9 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         int? _high;
 
         /// <summary>
-        /// Wartoœæ poni¿ej której odczyty s¹ z³e.
+        /// Wartość poniżej której odczyty są złe.
         /// </summary>
-        /// <exception cref="Exception">Wartoœæ jest od wartoœci "high".</exception>
+        /// <exception cref="Exception">Wartość jest od wartości "high".</exception>
         public virtual int Low
         {
             get { return _low ?? 0; }
@@ -26,9 +26,9 @@ namespace Almevo.DiabetesCare.DomainModel.Archival.v12.Entities
         }
 
         /// <summary>
-        /// Wartoœæ powy¿ej której odczyty s¹ z³e.
+        /// Wartość powyżej której odczyty są złe.
         /// </summary>
-        /// <exception cref="Exception">Wartoœæ jest od wartoœci "low".</exception>
+        /// <exception cref="Exception">Wartość jest od wartości "low".</exception>
         public virtual int High
         {
             get { return _high ?? 0; }
