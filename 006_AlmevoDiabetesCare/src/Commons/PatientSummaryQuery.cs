@@ -39,29 +39,29 @@ namespace Almevo.DiabetesCare.Commons
 
                 var filters = filter.Replace(",", "").Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries);
 
-                return (from obj in _patientSummaries select new { obj, rank = CalculateRank(obj, filters) })
-                    .Where(o => o.rank > 0).OrderByDescending(o => o.rank).ThenBy(o => o.obj.LastName).Select(o => o.obj);
+                return (from summary in _patientSummaries select new { summary, rank = CalculateRank(summary, filters) })
+                    .Where(o => o.rank > 0).OrderByDescending(o => o.rank).ThenBy(o => o.summary.LastName).Select(o => o.summary);
             }
         }
 
-        private int CalculateRank(PatientSummary obj, string[] filters)
+        private int CalculateRank(PatientSummary summary, string[] filters)
         {
             var rank = 0;
             var count = 0;
             foreach (string filter in filters)
             {
-                var firstNameIndex = _invariantCulture.CompareInfo.IndexOf(obj.FirstName, filter, CompareOptions.IgnoreCase);
-                var lastNameIndex = _invariantCulture.CompareInfo.IndexOf(obj.LastName, filter, CompareOptions.IgnoreCase);
+                var firstNameIndex = _invariantCulture.CompareInfo.IndexOf(summary.FirstName, filter, CompareOptions.IgnoreCase);
+                var lastNameIndex = _invariantCulture.CompareInfo.IndexOf(summary.LastName, filter, CompareOptions.IgnoreCase);
 
                 if (firstNameIndex < 0 && lastNameIndex < 0) break;
 
                 count ++;
 
                 rank += firstNameIndex >= 0
-                            ? obj.FirstName.Length - firstNameIndex + filter.Length * 100 / obj.FirstName.Length
+                            ? summary.FirstName.Length - firstNameIndex + filter.Length * 100 / summary.FirstName.Length
                             : 0;
                 rank += lastNameIndex >= 0
-                            ? obj.LastName.Length - lastNameIndex + filter.Length * 100 / obj.LastName.Length
+                            ? summary.LastName.Length - lastNameIndex + filter.Length * 100 / summary.LastName.Length
                             : 0;
 
             }

@@ -59,11 +59,11 @@ namespace Almevo.DiabetesCare.Commons.Repositories.Embeded
             {
                 lock (_sync)
                 {
-                    var deletiionQuery =
+                    var deletionQuery =
                         session.CreateSQLQuery("DELETE FROM DayInterval WHERE PatientId=:patientidguid").
                             SetGuid("patientidguid", patientIntervals.PatientId);
 
-                    int dl = deletiionQuery.ExecuteUpdate();
+                    deletionQuery.ExecuteUpdate();
 
                     for (int i = 0; i < patientIntervals.Intervals.Count; i++)
                     {

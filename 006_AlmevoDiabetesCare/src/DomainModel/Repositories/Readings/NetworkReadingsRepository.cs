@@ -61,13 +61,13 @@ namespace Almevo.DiabetesCare.DomainModel.Repositories.Readings
                 result = result.Where(r => visits.Contains(r.Comment.Id));
             }
 
-            var r2 = new ReadingsCollection();
+            var collection = new ReadingsCollection();
             foreach (var reading in result.ToList())
             {
-                r2.Add(reading);
+                collection.Add(reading);
             }
 
-            return r2;
+            return collection;
         }
 
         public ReadingsCollection Load(Guid patientId, DateTime from, DateTime to, bool afterMeal, bool beforeMeal, bool logbook, bool noMark, bool fasting, bool showCTS, bool showCL, bool showCP, bool showOnyx)
