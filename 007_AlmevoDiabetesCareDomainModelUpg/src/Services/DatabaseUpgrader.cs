@@ -116,7 +116,7 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.Services
         private List<IDbUpgradeLogic> BuildLogicsCollection(DbVersion targetVersion)
         {
             IEnumerable<Type> logics = from s in GetType().Assembly.GetTypes()
-                                       where ImplementsUpgradeLogic(s) && IsUpgradeLogic(s) && IsForThisTagetVersion(s, targetVersion)
+                                       where ImplementsUpgradeLogic(s) && IsUpgradeLogic(s) && IsForThisTargetVersion(s, targetVersion)
                                        select s;
 
             return (from logic in logics
@@ -134,7 +134,7 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.Services
             return attr.Length == 1;
         }
 
-        private bool IsForThisTagetVersion(Type t, DbVersion targetVersion)
+        private bool IsForThisTargetVersion(Type t, DbVersion targetVersion)
         {
             var attr = (UpgradeLogicAttribute) t.GetCustomAttributes(typeof (UpgradeLogicAttribute), false)[0];
             return attr.DbVersion == targetVersion;

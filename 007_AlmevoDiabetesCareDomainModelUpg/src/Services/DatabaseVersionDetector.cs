@@ -30,8 +30,7 @@ namespace Almevo.DiabetesCare.DomainModel.Upgrading.Services
 
                 try
                 {
-                    var enumResult = (DbVersion) Enum.Parse(typeof(DbVersion), dbVersionStr);
-                    return enumResult;
+                    return (DbVersion) Enum.Parse(typeof(DbVersion), dbVersionStr);
                 }
                 catch(ArgumentException)
                 {
