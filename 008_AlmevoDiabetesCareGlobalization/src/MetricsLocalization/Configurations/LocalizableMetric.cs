@@ -74,13 +74,13 @@ namespace Almevo.DiabetesCare.Globalization.MetricsLocalization.Configurations
             {
                 // Dictionary.Add throws ArgumentException if the attribute lists the same unit
                 // twice.
-                AvailableUnits.Add(o, GeUnitResourceKey(o));
+                AvailableUnits.Add(o, GetUnitResourceKey(o));
             }
         }
 
-        string GeUnitResourceKey(Units obj)
+        string GetUnitResourceKey(Units unit)
         {
-            return obj.ExtractAttribute<UnitAttribute, Units>().UnitNameResourceKey;
+            return unit.ExtractAttribute<UnitAttribute, Units>().UnitNameResourceKey;
 
         }
 

@@ -67,8 +67,7 @@ namespace Almevo.DiabetesCare.Globalization.MetricsLocalization.Configurations
         public string GetCurrentUnitNameResourceKey(Metrics metric)
         {
             Units currentUnit = GlobalizationService.MetricsConfig.GetCurrentUnit(metric);
-            string resourceKey = currentUnit.ExtractAttribute<UnitAttribute, Units>().UnitNameResourceKey;
-            return resourceKey;
+            return currentUnit.ExtractAttribute<UnitAttribute, Units>().UnitNameResourceKey;
         }
 
         private void LoadCultureSpecificDefaultMetrics(string cultureName)
