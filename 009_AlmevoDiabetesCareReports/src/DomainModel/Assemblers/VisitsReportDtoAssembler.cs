@@ -179,12 +179,12 @@ namespace Almevo.DiabetesCare.Reports.DomainModel.Assemblers
 
             foreach (var day in readings)
             {
-                var sdr = new SingleDayReadings(day.Day);
+                var dayReadings = new SingleDayReadings(day.Day);
                 foreach (var reading in day.Where(r => r.Comment.Id == visitId).ToList())
                 {
-                    sdr.Add(new SingleReading(reading.Timestamp, MetricConversionsService.ConvertForReadOnly(reading.Value, Metrics.BloodGlucose), reading.Flags, reading.DeviceSN, reading.DeviceRevision));
+                    dayReadings.Add(new SingleReading(reading.Timestamp, MetricConversionsService.ConvertForReadOnly(reading.Value, Metrics.BloodGlucose), reading.Flags, reading.DeviceSN, reading.DeviceRevision));
                 }
-                var decorated = decorator.ForDay(sdr);
+                var decorated = decorator.ForDay(dayReadings);
                 var item = new MeasurementDataItem { Date = day.Day.ToString("dd MMMM yyyy") };
                 int index = 1;
                 bool nonEmptyRows = false;
