@@ -85,8 +85,8 @@ namespace Almevo.DiabetesCare.Shell.Presenters.Infrastructure
                 label.FontSize,
                 Brushes.Black);
 
-            var x = (int)Math.Round(formattedText.Width);
-            return x % 2 == 0 ? x : x + 1;
+            var width = (int)Math.Round(formattedText.Width);
+            return width % 2 == 0 ? width : width + 1;
         }
 
         protected void AddButton(string caption, string iconUri, ICommand command, HorizontalAlignment horizontalAlignment, bool isDefault)
@@ -265,24 +265,24 @@ namespace Almevo.DiabetesCare.Shell.Presenters.Infrastructure
         protected void SetStatus(string category, string value, double duration, MessageBoxImage icon)
         {
             var panel = new StackPanel { Orientation = Orientation.Horizontal };
-            string ImageName="Media/icon_info.png";
+            string imageName="Media/icon_info.png";
             switch(icon)
             {
                 case MessageBoxImage.Information:
-                    ImageName="Media/icon_info.png";
+                    imageName="Media/icon_info.png";
                     break;
                 case MessageBoxImage.Warning:
-                    ImageName="Media/icon_warn.png";
+                    imageName="Media/icon_warn.png";
                     break;
                 case MessageBoxImage.Error:
-                    ImageName="Media/icon_error.png";
+                    imageName="Media/icon_error.png";
                     break;
                 default:
-                    ImageName="Media/icon_ok.png";
+                    imageName="Media/icon_ok.png";
                     break;
 
             }
-            panel.Children.Add(new Image { Source = new BitmapImage(new Uri("pack://application:,,,/GlucoContro;component/" + ImageName)), Width = 16, Height = 16, Margin = new Thickness(2, 0, 2, 0) });
+            panel.Children.Add(new Image { Source = new BitmapImage(new Uri("pack://application:,,,/GlucoContro;component/" + imageName)), Width = 16, Height = 16, Margin = new Thickness(2, 0, 2, 0) });
             panel.Children.Add(new Label { Content = value, VerticalContentAlignment = VerticalAlignment.Center, VerticalAlignment = VerticalAlignment.Center });
 
             SetStatus(category, panel, duration);

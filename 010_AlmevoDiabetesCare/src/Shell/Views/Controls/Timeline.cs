@@ -254,16 +254,16 @@ namespace Almevo.DiabetesCare.Shell.Views.Controls
 
                 // Both widths shift by the same offset, so the selected span keeps its width:
                 // originals 100 and 200 with a 30 px drag become 130 and 170.
-                double newWithBefore = originalWidthBefore + transform.X;
-                double newWithAfter = originalWidthAfter - transform.X;
+                double newWidthBefore = originalWidthBefore + transform.X;
+                double newWidthAfter = originalWidthAfter - transform.X;
 
                 // A step that would push either side below zero or past the grid is skipped, and
                 // the band stays at its last valid place.
-                if ((newWithBefore >= 0) && (newWithBefore <= MainGrid.ActualWidth - newWithAfter)
-                    && (newWithAfter >= 0) && (newWithAfter <= MainGrid.ActualWidth - newWithBefore))
+                if ((newWidthBefore >= 0) && (newWidthBefore <= MainGrid.ActualWidth - newWidthAfter)
+                    && (newWidthAfter >= 0) && (newWidthAfter <= MainGrid.ActualWidth - newWidthBefore))
                 {
-                    MainGrid.ColumnDefinitions[0].Width = new GridLength(newWithBefore);
-                    MainGrid.ColumnDefinitions[4].Width = new GridLength(newWithAfter);
+                    MainGrid.ColumnDefinitions[0].Width = new GridLength(newWidthBefore);
+                    MainGrid.ColumnDefinitions[4].Width = new GridLength(newWidthAfter);
                     // Layout is forced so that HandleMouseMovement reads the new ActualWidth
                     // values.
                     MainGrid.UpdateLayout();
@@ -356,34 +356,34 @@ namespace Almevo.DiabetesCare.Shell.Views.Controls
 
         private void UpdateSelectedDatesLabels()
         {
-            // Here totalDays is days per pixel: 1095 days over 730 px gives 1.5, so a 200 px
+            // Days per pixel: 1095 days over 730 px gives 1.5, so a 200 px
             // column 0 maps to StartDate plus 300 days.
-            double totalDays = TotalDays/MainGrid.ActualWidth;
+            double daysPerPixel = TotalDays/MainGrid.ActualWidth;
 
-            lblSelectedStartDate.Content = StartDate.AddDays(MainGrid.ColumnDefinitions[0].ActualWidth*totalDays).ToString(TimescaleFormat);
+            lblSelectedStartDate.Content = StartDate.AddDays(MainGrid.ColumnDefinitions[0].ActualWidth*daysPerPixel).ToString(TimescaleFormat);
             // The end position adds the widths of columns 0 to 3, the splitters included, so it
             // lies where column 4 begins, as SelectedEndDate does.
             lblSelectedEndDate.Content =
                 StartDate.AddDays((MainGrid.ColumnDefinitions[0].ActualWidth + MainGrid.ColumnDefinitions[1].ActualWidth +
-                                   MainGrid.ColumnDefinitions[2].ActualWidth + MainGrid.ColumnDefinitions[3].ActualWidth)*totalDays).ToString(TimescaleFormat);
+                                   MainGrid.ColumnDefinitions[2].ActualWidth + MainGrid.ColumnDefinitions[3].ActualWidth)*daysPerPixel).ToString(TimescaleFormat);
         }
 
         private void UpdateLabels()
         {
             ChartVerticalLines.UpdateLayout();
-            double totalDays = TotalDays/MainGrid.ActualWidth;
+            double daysPerPixel = TotalDays/MainGrid.ActualWidth;
 
             lblVDate1.Content = StartDate.ToString(TimescaleFormat);
 
-            double div = ChartVerticalLines.ColumnDefinitions[0].ActualWidth;
+            double columnWidth = ChartVerticalLines.ColumnDefinitions[0].ActualWidth;
 
             // Label n shows the date n − 1 equal column widths from StartDate; lblVDate6, at five
             // widths, falls on the right edge.
-            lblVDate2.Content = StartDate.AddDays(div*totalDays).ToString(TimescaleFormat);
-            lblVDate3.Content = StartDate.AddDays(2*div*totalDays).ToString(TimescaleFormat);
-            lblVDate4.Content = StartDate.AddDays(3*div*totalDays).ToString(TimescaleFormat);
-            lblVDate5.Content = StartDate.AddDays(4*div*totalDays).ToString(TimescaleFormat);
-            lblVDate6.Content = StartDate.AddDays(5*div*totalDays).ToString(TimescaleFormat);
+            lblVDate2.Content = StartDate.AddDays(columnWidth*daysPerPixel).ToString(TimescaleFormat);
+            lblVDate3.Content = StartDate.AddDays(2*columnWidth*daysPerPixel).ToString(TimescaleFormat);
+            lblVDate4.Content = StartDate.AddDays(3*columnWidth*daysPerPixel).ToString(TimescaleFormat);
+            lblVDate5.Content = StartDate.AddDays(4*columnWidth*daysPerPixel).ToString(TimescaleFormat);
+            lblVDate6.Content = StartDate.AddDays(5*columnWidth*daysPerPixel).ToString(TimescaleFormat);
         }
 
         private void splitter_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)

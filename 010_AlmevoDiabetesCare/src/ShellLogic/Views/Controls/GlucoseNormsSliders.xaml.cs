@@ -107,7 +107,7 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Controls
                 !decimal.TryParse(this.LowLabel.Text.Replace(badDecSep, decSep), out low))
                 return;
 
-            var hValue =
+            var highValue =
                 double.Parse(MetricConversionsService.ConvertForStorage(
                     high, Metrics.BloodGlucose).ToString());
 
@@ -116,7 +116,7 @@ namespace Almevo.DiabetesCare.ShellLogic.Views.Controls
                     low, Metrics.BloodGlucose).ToString());
 
             var lowNormalized = lowValue/SliderMaxValue;
-            var highNormalized = hValue/SliderMaxValue;
+            var highNormalized = highValue/SliderMaxValue;
 
             var lowPixels = newHeight*lowNormalized;
             var highPixels = newHeight*highNormalized;
