@@ -9,9 +9,9 @@ namespace Almevo.DiabetesCare.Globalization.ReportsLocalization
 {
     public static class ReportTranslator
     {
-        private const string _regexPatter = @"\{\{(.*?)\}\}";
+        private const string _regexPattern = @"\{\{(.*?)\}\}";
 
-        private const string _unitsRegexPatter = @"\$\$(.*?)\$\$";
+        private const string _unitsRegexPattern = @"\$\$(.*?)\$\$";
 
         private static Func<string, string> _locFunc;
 
@@ -23,7 +23,7 @@ namespace Almevo.DiabetesCare.Globalization.ReportsLocalization
 
             foreach (var item in reportDictionary)
             {
-                var matchCollection = Regex.Matches(item.Value, _regexPatter);
+                var matchCollection = Regex.Matches(item.Value, _regexPattern);
                 var keys = matchCollection.Cast<Match>().Select(match => match.Groups[1].Value).ToList();
 
                 dictionary.Add(item.Key, TranslateRdlcString(item.Value, keys, loc));
@@ -34,7 +34,7 @@ namespace Almevo.DiabetesCare.Globalization.ReportsLocalization
 
         internal static string TranslateRdlcUnits(string rdlcString)
         {
-            var matchCollection = Regex.Matches(rdlcString, _unitsRegexPatter);
+            var matchCollection = Regex.Matches(rdlcString, _unitsRegexPattern);
             var keys = matchCollection.Cast<Match>().Select(match => match.Groups[1].Value).ToList();
             var translatedKeys = keys
                 .Distinct()
